@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using UnityScript.Lang;
+using UnityEngine;
+using Boo.Lang.Runtime;
+
+[Serializable]
+public class IAPExporter : MonoBehaviour
+{
+	public IAPExporter()
+	{
+		groupName = "IAP";
+		kursUSDNOK = 8;
+	}
+	
+	public virtual void Start()
+	{
+		export();
+	}
+	
+	/// <summary>
+	/// Writes one line per item of the named group, leaving out "restore", for a store console
+	/// import.
+	/// </summary>
+	public virtual void export()
+	{
+		int i;
+		int k;
+		string output = string.Empty;
+		List<IAPGroup> iaps = IAPManager.GetIAPs();
+		i = 0;
+		for (; i < iaps.Count; ++i)
+		{
+			IAPGroup iap = iaps[i];
+			if (iap.name == groupName)
+			{
+				k = 0;
+				for (; k < iap.items.Count; ++k)
+				{
+					IAPObject item = iap.items[k];
+					if (item.id != "restore")
+					{
+						// Price in NOK millionths: with a realPrice of "2" and rate 8, 2*8*1000000
+						// = 16000000. A fractional price loses its decimals when parsed as an int.
+						int costNOK = UnityBuiltins.parseInt(item.realPrice);
+						costNOK = costNOK * kursUSDNOK * 1000000;
+						output = (object)output + item.id + ",published,managed_by_android,false,en_US;" + item.title + ";Get " + item.title + ",true," + costNOK;
+						// The newline check uses the item index, so a trailing "restore" item
+						// leaves a line break at the end.
+						if (k < iap.items.Count - 1)
+						{
+							output = (object)output + "\n";
+						}
+					}
+				}
+			}
+		}
+		Debug.Log(RuntimeServices.op_Addition("IAP ids: ", output));
+		System.IO.File.WriteAllText(RuntimeServices.op_Addition(Application.dataPath, "/IAP-Export.txt"), output);
+	}
+	
+	public virtual void Main()
+	{
+	}
+	
+	public string groupName;
+	
+	public int kursUSDNOK;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to Shooter; exists as its own component type.
+/// </summary>
+public class AngryEnt : Shooter {
+	
+} 

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// An enemy that fires straight green balls.
+/// </summary>
+public class SpittingPlant : Shooter
+{
+}
