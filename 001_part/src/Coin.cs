@@ -1,9 +1,0 @@
-using System;
-
-/// <summary>
-/// Empty marker component with no behaviour of its own.
-/// </summary>
-[Serializable]
-public class Coin : UnityEngine.MonoBehaviour
-{
-}

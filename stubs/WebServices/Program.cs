@@ -1,0 +1,51 @@
+// Replacement server standing in for the promo-news server and the online time service: command-line start.
+using System;
+using System.IO;
+using System.Threading;
+
+internal static class Program
+{
+    private static int Main(string[] args)
+    {
+        int port = 8642;
+        string folder = null;
+        for (int i = 0; i + 1 < args.Length; i += 2)
+        {
+            if (args[i] == "--port") port = int.Parse(args[i + 1]);
+            else if (args[i] == "--folder") folder = args[i + 1];
+            else { Console.Error.WriteLine("usage: WebServices [--port N] [--folder DIR]"); return 2; }
+        }
+        folder ??= DefaultFolder();
+        if (folder == null || !Directory.Exists(folder))
+        {
+            Console.Error.WriteLine("folder not found: " + (folder ?? "sample"));
+            return 1;
+        }
+        using PromoServer server = new PromoServer(port, folder);
+        server.Start();
+        Console.WriteLine("Serving " + server.Folder + " at " + server.BaseUrl + " (Ctrl+C to stop)");
+        ManualResetEventSlim stop = new ManualResetEventSlim();
+        Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop.Set(); };
+        stop.Wait();
+        return 0;
+    }
+
+    // The "sample" folder next to WebServices.csproj, found from the current directory or the build output.
+    private static string DefaultFolder()
+    {
+        string[] starts = { Directory.GetCurrentDirectory(), AppContext.BaseDirectory };
+        foreach (string start in starts)
+        {
+            for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+            {
+                string[] candidates = { Path.Combine(dir.FullName, "stubs", "WebServices"), dir.FullName };
+                foreach (string project in candidates)
+                {
+                    if (File.Exists(Path.Combine(project, "WebServices.csproj")) && Directory.Exists(Path.Combine(project, "sample")))
+                        return Path.Combine(project, "sample");
+                }
+            }
+        }
+        return null;
+    }
+}
