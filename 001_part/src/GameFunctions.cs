@@ -74,6 +74,14 @@ public class GameFunctions : MonoBehaviour
 		PlayerPrefs.Save();
 	}
 
+	/// <summary>
+	/// Receives the id that Start sends to this object; the shared static already holds it.
+	/// </summary>
+	public virtual void setBundleId(string id)
+	{
+		bundleId = id;
+	}
+
 	public virtual void setPriceLabels()
 	{
 	}

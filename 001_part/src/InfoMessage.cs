@@ -38,6 +38,19 @@ public class InfoMessage : UnityEngine.MonoBehaviour
 		infoMessage2.callingGO = (UnityEngine.GameObject)obj2;
 	}
 
+	/// <summary>
+	/// The requester form of the panel: shows the "Info" entry as the message.
+	/// </summary>
+	public virtual void open(System.Collections.Hashtable ht)
+	{
+		object obj = ht["Info"];
+		if (!(obj is string))
+		{
+			obj = Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof(string));
+		}
+		showInfoMessage((string)obj);
+	}
+
 	public virtual void hideInfoMessage()
 	{
 		infoMessage.SetActive(false);

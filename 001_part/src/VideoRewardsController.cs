@@ -144,7 +144,7 @@ public class VideoRewardsController : MonoBehaviour
         else
             videoNetwork = string.Empty;
 
-        SIS.DBManager.SetPlayerData("videoNetwork", new SimpleJSON.JSONData(network));
+        SIS.DBManager.SetPlayerData("VideoNetwork", new SimpleJSON.JSONData(network));
         SIS.DBManager.Save();
     }
 

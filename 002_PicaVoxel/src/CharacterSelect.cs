@@ -301,7 +301,7 @@ public class CharacterSelect : GuiBehaviour<CharacterSelect>
             productId = SelectedCharacter.Name.ToLower();
             // Product id is the bundle id plus the lower-cased name with spaces removed, e.g. "Red
             // Fox" becomes bundleId + ".redfox".
-            productId = GameFunctionsCS.bundleId + "." + productId.Replace(" ", string.Empty);
+            productId = GameFunctions.bundleId + "." + productId.Replace(" ", string.Empty);
 
             _lockButton.SetActive(false);
             _buyButton.SetActive(true);

@@ -411,6 +411,7 @@ public class PlayerController : MovingWorldSingletonBehaviour<PlayerController>
 
     void Update()
     {
+        KeyboardControls();
         // This runs every frame, but Kill returns at once after the first death.
         if (Life <= 0)
         {

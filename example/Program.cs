@@ -1,0 +1,148 @@
+// The start: stands in for the Unity player. Builds the stand-in scene, runs the player loop and reads
+// one command a line from standard input (see README).
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+public static class Program
+{
+	public const float FrameTime = 1f / 30f;
+
+	public static int Main(string[] args)
+	{
+		string data = "playerdata";
+		int seed = Environment.TickCount;
+		int width = 1080, height = 1920;
+		for (int i = 0; i + 1 < args.Length; i += 2)
+		{
+			switch (args[i])
+			{
+				case "--data": data = args[i + 1]; break;
+				case "--seed": seed = int.Parse(args[i + 1], CultureInfo.InvariantCulture); break;
+				case "--screen":
+					string[] size = args[i + 1].Split('x');
+					width = int.Parse(size[0], CultureInfo.InvariantCulture);
+					height = int.Parse(size[1], CultureInfo.InvariantCulture);
+					break;
+				default:
+					Console.Error.WriteLine("usage: Example [--data DIR] [--seed N] [--screen WxH] < commands");
+					return 2;
+			}
+		}
+		Scene.Start(Path.GetFullPath(data), seed, width, height);
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#"))
+			{
+				continue;
+			}
+			Console.WriteLine("> " + line);
+			if (!Run(line))
+			{
+				break;
+			}
+		}
+		PlayerPrefs.Save();
+		return 0;
+	}
+
+	// Carries out one command; false ends the program.
+	public static bool Run(string line)
+	{
+		string[] words = line.Split(' ', 2);
+		string rest = words.Length > 1 ? words[1].Trim() : string.Empty;
+		switch (words[0])
+		{
+			case "wait":
+				EngineHost.Run(float.Parse(rest, CultureInfo.InvariantCulture), FrameTime);
+				break;
+			case "tap":
+				EasyTouch.RaiseTap();
+				EngineHost.Step(FrameTime);
+				break;
+			case "swipe":
+				Scene.Swipe(rest);
+				break;
+			case "key":
+				Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true), true);
+				EngineHost.Step(FrameTime);
+				Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true), false);
+				break;
+			case "press":
+				Press(rest);
+				break;
+			case "label":
+				UILabel label = Scene.Find(rest) != null ? Scene.Find(rest).GetComponent<UILabel>() : null;
+				Console.WriteLine(label == null ? "no label " + rest : rest + ": \"" + label.text.Replace("\n", "\\n") + "\"");
+				break;
+			case "active":
+				GameObject go = Scene.Find(rest);
+				Console.WriteLine(go == null ? "no object " + rest : rest + ": " + (go.activeInHierarchy ? "active" : "inactive"));
+				break;
+			case "pause":
+				EngineHost.ApplicationPause(true);
+				EngineHost.ApplicationFocus(false);
+				break;
+			case "focus":
+				EngineHost.ApplicationPause(false);
+				EngineHost.ApplicationFocus(true);
+				EngineHost.Step(FrameTime);
+				break;
+			case "quit":
+				return false;
+			default:
+				Console.WriteLine("unknown command: " + words[0]);
+				break;
+		}
+		return true;
+	}
+
+	// An NGUI button: sends its message, with an optional argument, to the object at the path.
+	private static void Press(string rest)
+	{
+		string[] parts = rest.Split(' ', 3);
+		if (parts.Length < 2)
+		{
+			Console.WriteLine("usage: press PATH METHOD [ARG]");
+			return;
+		}
+		GameObject target = GameObject.Find(parts[0]);
+		if (target == null)
+		{
+			Console.WriteLine("no active object " + parts[0]);
+			return;
+		}
+		if (parts.Length == 3)
+		{
+			target.SendMessage(parts[1], Argument(parts[2]));
+		}
+		else
+		{
+			target.SendMessage(parts[1]);
+		}
+		EngineHost.Step(FrameTime);
+	}
+
+	private static object Argument(string text)
+	{
+		int i;
+		float f;
+		bool b;
+		if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out i))
+		{
+			return i;
+		}
+		if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out f))
+		{
+			return f;
+		}
+		if (bool.TryParse(text, out b))
+		{
+			return b;
+		}
+		return text;
+	}
+}
