@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine's physics: rigidbody steps, trigger and collision messages, SphereCast,
-// all with axis-aligned boxes (stubs/UnityEngine).
+// Stand-in for the Unity engine's physics: rigidbody steps, trigger/collision messages, SphereCast, on axis-aligned boxes (stubs/UnityEngine).
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

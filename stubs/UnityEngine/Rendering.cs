@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine's renderers, meshes, materials, lights, particles, audio and GUI.Label:
-// plain holders, nothing is drawn or heard (stubs/UnityEngine).
+// Stand-in for the Unity engine's renderers, meshes, materials, lights, particles, audio and GUI.Label as plain holders (stubs/UnityEngine).
 namespace UnityEngine
 {
 	public class Renderer : Component

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine's WWW: a real HTTP GET on a background task (stubs/UnityEngine).
-// The setting WWW_HOSTS ("host=ip:port,host2=ip:port") sends requests for those hosts to plain http there.
 using System;
 using System.Net.Http;
 using System.Text;
@@ -7,6 +6,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
+	// The setting WWW_HOSTS ("host=ip:port,host2=ip:port") sends requests for those hosts to plain http there.
 	public class WWW
 	{
 		private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
