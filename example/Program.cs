@@ -60,8 +60,7 @@ public static class Program
 				EngineHost.Run(float.Parse(rest, CultureInfo.InvariantCulture), FrameTime);
 				break;
 			case "tap":
-				EasyTouch.RaiseTap();
-				EngineHost.Step(FrameTime);
+				EngineHost.Step(FrameTime, EasyTouch.RaiseTap);
 				break;
 			case "swipe":
 				Scene.Swipe(rest);
@@ -101,10 +100,23 @@ public static class Program
 	}
 
 	// An NGUI button: sends its message, with an optional argument, to the object at the path.
+	// A path with spaces is written in double quotes.
 	private static void Press(string rest)
 	{
-		string[] parts = rest.Split(' ', 3);
-		if (parts.Length < 2)
+		string[] parts;
+		if (rest.StartsWith("\""))
+		{
+			int close = rest.IndexOf('"', 1);
+			string[] tail = close < 0 ? new string[0] : rest.Substring(close + 1).Trim().Split(' ', 2);
+			parts = new string[1 + tail.Length];
+			parts[0] = close < 0 ? rest : rest.Substring(1, close - 1);
+			tail.CopyTo(parts, 1);
+		}
+		else
+		{
+			parts = rest.Split(' ', 3);
+		}
+		if (parts.Length < 2 || parts[1].Length == 0)
 		{
 			Console.WriteLine("usage: press PATH METHOD [ARG]");
 			return;
@@ -117,13 +129,13 @@ public static class Program
 		}
 		if (parts.Length == 3)
 		{
-			target.SendMessage(parts[1], Argument(parts[2]));
+			object argument = Argument(parts[2]);
+			EngineHost.Step(FrameTime, () => target.SendMessage(parts[1], argument));
 		}
 		else
 		{
-			target.SendMessage(parts[1]);
+			EngineHost.Step(FrameTime, () => target.SendMessage(parts[1]));
 		}
-		EngineHost.Step(FrameTime);
 	}
 
 	private static object Argument(string text)

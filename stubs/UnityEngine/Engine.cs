@@ -76,6 +76,14 @@ namespace UnityEngine
 		// LateUpdate, OnGUI, end-of-frame coroutines and the destroys of this frame.
 		public static void Step(float deltaTime)
 		{
+			Step(deltaTime, null);
+		}
+
+		// A frame in which the host's input (a touch, a button message) is handled at the start of the
+		// Update phase, as the engine's input scripts do: what it destroys is gone at the end of this frame
+		// and what it creates first updates in the next.
+		public static void Step(float deltaTime, Action input)
+		{
 			Time.BeginFrame(deltaTime);
 			RunStarts();
 			fixedAccumulator += Time.deltaTime;
@@ -89,6 +97,17 @@ namespace UnityEngine
 				Time.EndFixedStep();
 			}
 			RunStarts();
+			if (input != null)
+			{
+				try
+				{
+					input();
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
+			}
 			Broadcast(c => c.Update);
 			ResumeCoroutines(co => !co.waitFixed && !co.waitEndOfFrame && Due(co), co => { });
 			RunInvokes();

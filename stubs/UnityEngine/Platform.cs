@@ -221,7 +221,7 @@ namespace UnityEngine
 		public static void Save()
 		{
 			Dictionary<string, object> copy = new Dictionary<string, object>(values);
-			File.WriteAllText(FilePath, JsonSerializer.Serialize(copy, new JsonSerializerOptions { WriteIndented = true }));
+			File.WriteAllText(FilePath, JsonSerializer.Serialize(copy, new JsonSerializerOptions { WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
 		}
 
 		public static bool HasKey(string key)
