@@ -19,10 +19,11 @@ public class SingletonBehavior<T> : MonoBehaviour where T : SingletonBehavior<T>
 	}
 
 	/// <summary>
-	/// Registers the instance; a second instance logs an error and removes itself.
+	/// Registers the instance; a second instance logs an error and removes itself. An instance already
+	/// deactivated on its way out (e.g. a cleared world's spawner) gives way to the new one.
 	/// </summary>
 	protected virtual void Awake () {
-		if (IsInstantiated && Instance != this) {
+		if (IsInstantiated && Instance != this && Instance.gameObject.activeInHierarchy) {
 			Debug.LogError("Attempted to create duplicate instances of singleton class "+typeof(T).Name+".");
 			Destroy(gameObject);
 			return;
