@@ -1,0 +1,135 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The tests share the engine's static state, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the game as the program does, in a fresh data folder, and drives it with the program's commands.
+public static class Game
+{
+	private static readonly Dictionary<FieldInfo, object> initialStatics = new Dictionary<FieldInfo, object>();
+
+	// A first launch (tutorial) unless tutorialDone; prefs are saved preferences to start with.
+	public static string Start(bool tutorialDone = true, int seed = 1, string prefs = null, string dataPath = null)
+	{
+		ResetGameStatics();
+		if (dataPath == null)
+		{
+			dataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dataPath);
+			string json = prefs ?? (tutorialDone ? "\"tutID\": 99" : null);
+			if (json != null)
+			{
+				File.WriteAllText(Path.Combine(dataPath, "PlayerPrefs.json"), "{" + json + "}");
+			}
+		}
+		EngineHost.Output = TextWriter.Null;
+		Scene.Start(dataPath, seed, 1080, 1920);
+		return dataPath;
+	}
+
+	// Boots and waits until the start button answers (the logo tween is done), then starts a run.
+	public static void StartRun()
+	{
+		Run("wait 3");
+		Assert.True(Logo3D.tweenDone);
+		Run("press MainMenu startGameButton");
+	}
+
+	public static void Run(params string[] commands)
+	{
+		foreach (string command in commands)
+		{
+			Program.Run(command);
+		}
+	}
+
+	public static string Label(string path)
+	{
+		return Scene.Find(path).GetComponent<UILabel>().text;
+	}
+
+	public static bool Active(string path)
+	{
+		GameObject go = Scene.Find(path);
+		return go != null && go.activeInHierarchy;
+	}
+
+	public static T Get<T>(string path) where T : Component
+	{
+		return Scene.Find(path).GetComponent<T>();
+	}
+
+	public static bool Logged(string text)
+	{
+		return EngineHost.Log.Any(line => line.Contains(text));
+	}
+
+	// Runs frames until the condition holds, failing after the given game seconds.
+	public static void Until(Func<bool> condition, float seconds = 60f)
+	{
+		for (float t = 0; t < seconds; t += Program.FrameTime)
+		{
+			if (condition())
+			{
+				return;
+			}
+			EngineHost.Step(Program.FrameTime);
+		}
+		Assert.True(condition(), "condition not reached in " + seconds + " s");
+	}
+
+	// No script failed and no error was logged, apart from the lines given.
+	public static void NoErrors(params string[] allowed)
+	{
+		string[] errors = EngineHost.Log.Where(l => (l.StartsWith("Error:") || l.StartsWith("Exception:")) && !allowed.Any(l.Contains)).ToArray();
+		Assert.True(errors.Length == 0, string.Join("\n", errors));
+	}
+
+	// Replaces the world with one made of the named segment after the start segment of the current world.
+	public static void OneSegmentWorld(string segment)
+	{
+		WorldSpawner spawner = SingletonBehavior<WorldSpawner>.Instance;
+		WorldTemplate current = spawner.Template;
+		WorldTemplate world = Scene.World(Scene.Root, 900, current.Lists[0].List, Scene.List(Scene.Segments[segment]));
+		spawner.Template = world;
+		PlayerController.End();
+		spawner.Clear(true);
+		spawner.Reset();
+	}
+
+	// Sets the game's static fields back to their values at load, as a new process would have them.
+	private static void ResetGameStatics()
+	{
+		Assembly game = typeof(GameFunctions).Assembly;
+		foreach (Type type in game.GetTypes().Where(t => !t.ContainsGenericParameters))
+		{
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (f.IsLiteral)
+				{
+					continue;
+				}
+				object value = f.GetValue(null);
+				if (f.IsInitOnly)
+				{
+					(value as IList)?.Clear();
+				}
+				else if (!initialStatics.ContainsKey(f))
+				{
+					initialStatics[f] = value;
+				}
+				else
+				{
+					f.SetValue(null, initialStatics[f]);
+				}
+			}
+		}
+	}
+}
