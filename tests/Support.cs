@@ -29,6 +29,11 @@ public static class Game
 				File.WriteAllText(Path.Combine(dataPath, "PlayerPrefs.json"), "{" + json + "}");
 			}
 		}
+		// Downloads stay on this machine: unless a test runs the replacement server, they find a closed port.
+		if (Environment.GetEnvironmentVariable("WWW_HOSTS") == null)
+		{
+			Environment.SetEnvironmentVariable("WWW_HOSTS", "api.xmltime.com=127.0.0.1:9,promo-server.example=127.0.0.1:9");
+		}
 		EngineHost.Output = TextWriter.Null;
 		Scene.Start(dataPath, seed, 1080, 1920);
 		return dataPath;

@@ -142,7 +142,7 @@ namespace UnityEngine
         public static Color operator *(Color c, float f) => new Color(c.r * f, c.g * f, c.b * f, c.a * f);
         public static Color operator *(float f, Color c) => new Color(c.r * f, c.g * f, c.b * f, c.a * f);
 
-        // Approximate equality, as Unity's (compares like a Vector4).
+        // Approximate equality, as the engine compares colours.
         public static bool operator ==(Color x, Color y)
         {
             float dr = x.r - y.r, dg = x.g - y.g, db = x.b - y.b, da = x.a - y.a;
