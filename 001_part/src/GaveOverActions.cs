@@ -450,7 +450,7 @@ public class GaveOverActions : MonoBehaviour
 	public virtual void setNextGiftTimer ()
 	{
 		int diffTime = 0;
-		nextTimerGoalDevice = (int)(timeAndDate.GetComponent<TimeAndDate>().deviceSecsFromStartDate + Mathf.Floor(timeAndDate.GetComponent<TimeAndDate>().timer));
+		nextTimerGoalDevice = timeAndDate.GetComponent<TimeAndDate>().deviceSecsFromStartDate + Mathf.FloorToInt(timeAndDate.GetComponent<TimeAndDate>().timer);
 		
 		if(timeAndDate.GetComponent<TimeAndDate>().secsFromStartDate == 0)
 		{
@@ -460,7 +460,7 @@ public class GaveOverActions : MonoBehaviour
 		}
 		else
 		{			
-			nextTimerGoal = (int)(timeAndDate.GetComponent<TimeAndDate>().secsFromStartDate + Mathf.Floor(timeAndDate.GetComponent<TimeAndDate>().timer));
+			nextTimerGoal = timeAndDate.GetComponent<TimeAndDate>().secsFromStartDate + Mathf.FloorToInt(timeAndDate.GetComponent<TimeAndDate>().timer);
 		}		
 		
 		int gg = SIS.DBManager.GetPlayerData("giftsGiven").AsInt;
@@ -544,12 +544,12 @@ public class GaveOverActions : MonoBehaviour
 	/// </summary>
 	public virtual int getSecsToNextGift ()
 	{
-		int currentTimeLeft = (int)(timeAndDate.GetComponent<TimeAndDate>().secsFromStartDate + Mathf.Floor(timeAndDate.GetComponent<TimeAndDate>().timer));
+		int currentTimeLeft = timeAndDate.GetComponent<TimeAndDate>().secsFromStartDate + Mathf.FloorToInt(timeAndDate.GetComponent<TimeAndDate>().timer);
 		int secs = nextTimerGoal - currentTimeLeft;					
 		
 		if(!timeAndDate.GetComponent<TimeAndDate>().onlineTimeOk)
 		{						
-			currentTimeLeft = (int)(timeAndDate.GetComponent<TimeAndDate>().deviceSecsFromStartDate + Mathf.Floor(timeAndDate.GetComponent<TimeAndDate>().timer));
+			currentTimeLeft = timeAndDate.GetComponent<TimeAndDate>().deviceSecsFromStartDate + Mathf.FloorToInt(timeAndDate.GetComponent<TimeAndDate>().timer);
 			secs = nextTimerGoalDevice - currentTimeLeft;			
 		}
 		
