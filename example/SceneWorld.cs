@@ -55,19 +55,19 @@ public static partial class Scene
 		groundColor = new Color(0.95f, 0.95f, 1f);
 		BuildSnow();
 
-		SegmentList easy = L("Coins", "Coins:3", "River:2", "Treasure:2", "Rocks:2");
-		SegmentList easy2 = L("Coins", "Coins", "River:2", "Treasure", "Rocks:2", "Spikes:2", "Fence:2");
-		SegmentList mid = L("Coins", "River:2", "Spikes:2", "Logs:2", "Fence", "MeatPlant:2", "SpitPlant", "FallingBridge:2", "Trampoline:2", "Teleport", "Press");
-		SegmentList hard = L("Coins", "Coins:2", "River", "Spikes", "Logs", "Fence", "Press", "Squeeze", "MeatPlant", "PlantMine:2", "SpitPlant", "AngryEnt:2",
+		SegmentList easy = L("Plain", "Coins:3", "River:2", "Treasure:2", "Rocks:2");
+		SegmentList easy2 = L("Plain", "Coins", "River:2", "Treasure", "Rocks:2", "Spikes:2", "Fence:2");
+		SegmentList mid = L("Plain", "River:2", "Spikes:2", "Logs:2", "Fence", "MeatPlant:2", "SpitPlant", "FallingBridge:2", "Trampoline:2", "Teleport", "Press");
+		SegmentList hard = L("Plain", "Coins:2", "River", "Spikes", "Logs", "Fence", "Press", "Squeeze", "MeatPlant", "PlantMine:2", "SpitPlant", "AngryEnt:2",
 			"LogGiant:2", "Bandit:2", "FallingBridge", "LogRiver:2", "Crusher:2", "Raft:2", "Trampoline", "Teleport", "Treasure");
 		WorldTemplate world1 = World(worlds, 1, L("Start"), easy, easy, easy2, easy2, mid, mid, mid, hard);
-		easy = L("Coins", "Coins:3", "River:2", "PolarBear:2", "Treasure");
-		easy2 = L("Coins", "Coins", "River:2", "PolarBear", "Rocks:2", "Spikes:2", "Snowman:2");
-		mid = L("Coins", "River", "Snowman:3", "Snowball:3", "Spikes", "FallingBridge:2", "PolarBear", "Trampoline:2", "Yeti:2", "Teleport");
-		hard = L("Coins", "Coins:2", "Yeti:3", "Snowman:3", "Snowball:3", "Crusher", "Raft:2", "Teleport", "Fence", "Squeeze", "Press", "Logs", "FallingBridge",
+		easy = L("Plain", "Coins:3", "River:2", "PolarBear:2", "Treasure");
+		easy2 = L("Plain", "Coins", "River:2", "PolarBear", "Rocks:2", "Spikes:2", "Snowman:2");
+		mid = L("Plain", "River", "Snowman:3", "Snowball:3", "Spikes", "FallingBridge:2", "PolarBear", "Trampoline:2", "Yeti:2", "Teleport");
+		hard = L("Plain", "Coins:2", "Yeti:3", "Snowman:3", "Snowball:3", "Crusher", "Raft:2", "Teleport", "Fence", "Squeeze", "Press", "Logs", "FallingBridge",
 			"PolarBear", "Treasure");
 		World(worlds, 2, L("Start"), easy, easy, easy2, easy2, mid, mid, mid, hard);
-		World(worlds, 100, L("Start"), L("TutJump"), L("TutSwipe"), L("Coins", "Coins:2", "River", "Treasure"));
+		World(worlds, 100, L("Start"), L("TutJump"), L("TutSwipe"), L("Plain", "Coins:2", "River", "Treasure"));
 
 		GameObject palette = Obj("DoodadPalette", Prefabs);
 		palette.AddComponent<DoodadPalette>().doodads = new List<GameObject> { Segments["Start"].transform.Find("Tree").gameObject, rockPrefab, null };
@@ -133,6 +133,11 @@ public static partial class Scene
 			go.SetActive(false);
 		}
 		Grass(coins, 0, 4, 8, 7, 3, 9);
+
+		// The quiet filler each list falls back to (its entry 0, which has no weight).
+		WorldSegment plain = Segment("Plain");
+		Grass(plain, 2, 2, 6, 5);
+		Row(plain.gameObject, 0, 3, 4);
 
 		WorldSegment river = Segment("River");
 		River(river, 4, 2);
