@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class EasyTouch
 {
-	public enum SwipeType { None, Left, Right, Up, Down, Other }
+	public enum SwipeType { Left, Right, Up, Down }
 
 	public delegate void SwipeStartHandler(Gesture gesture);
 	public delegate void SwipeHandler(Gesture gesture);

@@ -66,16 +66,6 @@ namespace NiceJson
         {
             return node is null ? 0 : Convert.ToInt32(node.RawValue, CultureInfo.InvariantCulture);
         }
-
-        public static explicit operator float(JsonNode node)
-        {
-            return node is null ? 0f : Convert.ToSingle(node.RawValue, CultureInfo.InvariantCulture);
-        }
-
-        public static explicit operator bool(JsonNode node)
-        {
-            return node is null ? false : Convert.ToBoolean(node.RawValue, CultureInfo.InvariantCulture);
-        }
     }
 
     public class JsonBasic : JsonNode
@@ -105,8 +95,6 @@ namespace NiceJson
             get { return items.TryGetValue(key, out JsonNode n) ? n : null; }
             set { items[key] = value; }
         }
-
-        public int Count { get { return items.Count; } }
     }
 
     public class JsonArray : JsonNode, IEnumerable
@@ -117,9 +105,6 @@ namespace NiceJson
         {
             list.Add(node);
         }
-
-        public JsonNode this[int index] { get { return list[index]; } }
-        public int Count { get { return list.Count; } }
 
         // Yields the element nodes themselves, not converted values.
         public IEnumerator GetEnumerator() { return list.GetEnumerator(); }

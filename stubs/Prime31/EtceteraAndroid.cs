@@ -9,7 +9,6 @@ namespace Prime31
     {
         public int id;
         public long secondsFromNow;
-        public string title;
         public string text;
     }
 
@@ -27,7 +26,7 @@ namespace Prime31
         public static int scheduleNotification(long secondsFromNow, string title, string subtitle, string tickerText, string extraData, int requestCode)
         {
             string text = string.IsNullOrEmpty(subtitle) ? tickerText : subtitle;
-            var n = new ScheduledNotification { id = nextId++, secondsFromNow = secondsFromNow, title = title, text = text };
+            var n = new ScheduledNotification { id = nextId++, secondsFromNow = secondsFromNow, text = text };
             pending.Add(n);
             Debug.Log("Notification " + n.id + " scheduled in " + secondsFromNow + " s: " + title + " - " + text);
             return n.id;

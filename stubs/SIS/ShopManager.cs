@@ -10,7 +10,6 @@ namespace SIS
 
     public class IAPItem
     {
-        public string productId;
         public IAPPriceText[] price;
     }
 
@@ -22,7 +21,7 @@ namespace SIS
             IAPObject obj = IAPManager.GetIAPObject(id);
             if (obj == null)
                 return null;
-            return new IAPItem { productId = obj.id, price = new[] { new IAPPriceText { text = obj.realPrice } } };
+            return new IAPItem { price = new[] { new IAPPriceText { text = obj.realPrice } } };
         }
     }
 }

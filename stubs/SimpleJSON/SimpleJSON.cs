@@ -66,12 +66,9 @@ namespace SimpleJSON
         public virtual JSONNode this[int index]
         {
             get { return new JSONMissing(); }
-            set { }
         }
 
         public virtual string Value { get { return null; } }
-        public virtual int Count { get { return 0; } }
-        public virtual IEnumerable<JSONNode> Children { get { yield break; } }
 
         // True for a missing node and for a JSON null literal.
         internal virtual bool IsNullLike { get { return false; } }
@@ -86,14 +83,6 @@ namespace SimpleJSON
                 if (double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out double d))
                     return (int)d;
                 return 0;
-            }
-        }
-
-        public float AsFloat
-        {
-            get
-            {
-                return float.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : 0f;
             }
         }
 
@@ -118,6 +107,27 @@ namespace SimpleJSON
         internal virtual void Write(StringBuilder sb)
         {
             sb.Append("null");
+        }
+
+        internal static void WriteNode(StringBuilder sb, JSONNode node)
+        {
+            if (node is null)
+                sb.Append("null");
+            else
+                node.Write(sb);
+        }
+
+        // Writes open, the count items separated by commas, then close.
+        internal static void WriteItems(StringBuilder sb, char open, char close, int count, Action<int> writeItem)
+        {
+            sb.Append(open);
+            for (int i = 0; i < count; i++)
+            {
+                if (i > 0)
+                    sb.Append(',');
+                writeItem(i);
+            }
+            sb.Append(close);
         }
 
         // A leaf gives its value, an object or array its JSON text, a missing node null.
@@ -195,7 +205,6 @@ namespace SimpleJSON
 
         public JSONData(string value) : this(value, Kind.String) { }
         public JSONData(int value) : this(value.ToString(CultureInfo.InvariantCulture), Kind.Number) { }
-        public JSONData(float value) : this(value.ToString("R", CultureInfo.InvariantCulture), Kind.Number) { }
         public JSONData(bool value) : this(value ? "true" : "false", Kind.Bool) { }
 
         internal JSONData(string value, Kind kind)
@@ -233,7 +242,6 @@ namespace SimpleJSON
         public override JSONNode this[int index]
         {
             get { return index >= 0 && index < keys.Count ? items[keys[index]] : new JSONMissing(); }
-            set { if (index >= 0 && index < keys.Count) items[keys[index]] = value; }
         }
 
         // Adds the key, or replaces the value when the key is already there.
@@ -244,14 +252,7 @@ namespace SimpleJSON
             items[key] = node;
         }
 
-        public override int Count { get { return keys.Count; } }
         public override string Value { get { return ToString(); } }
-        public IEnumerable<string> Keys { get { return keys; } }
-
-        public override IEnumerable<JSONNode> Children
-        {
-            get { foreach (string k in keys) yield return items[k]; }
-        }
 
         public IEnumerator<KeyValuePair<string, JSONNode>> GetEnumerator()
         {
@@ -263,24 +264,12 @@ namespace SimpleJSON
 
         internal override void Write(StringBuilder sb)
         {
-            sb.Append('{');
-            for (int i = 0; i < keys.Count; i++)
+            WriteItems(sb, '{', '}', keys.Count, i =>
             {
-                if (i > 0)
-                    sb.Append(',');
                 WriteString(sb, keys[i]);
                 sb.Append(':');
                 WriteNode(sb, items[keys[i]]);
-            }
-            sb.Append('}');
-        }
-
-        internal static void WriteNode(StringBuilder sb, JSONNode node)
-        {
-            if (node is null)
-                sb.Append("null");
-            else
-                node.Write(sb);
+            });
         }
     }
 
@@ -291,14 +280,6 @@ namespace SimpleJSON
         public override JSONNode this[int index]
         {
             get { return index >= 0 && index < list.Count ? list[index] : new JSONMissing(); }
-            set
-            {
-                // An index outside the array appends.
-                if (index >= 0 && index < list.Count)
-                    list[index] = value;
-                else
-                    list.Add(value);
-            }
         }
 
         public void Add(JSONNode node)
@@ -306,23 +287,14 @@ namespace SimpleJSON
             list.Add(node);
         }
 
-        public override int Count { get { return list.Count; } }
         public override string Value { get { return ToString(); } }
-        public override IEnumerable<JSONNode> Children { get { return list; } }
 
         public IEnumerator<JSONNode> GetEnumerator() { return list.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 
         internal override void Write(StringBuilder sb)
         {
-            sb.Append('[');
-            for (int i = 0; i < list.Count; i++)
-            {
-                if (i > 0)
-                    sb.Append(',');
-                JSONClass.WriteNode(sb, list[i]);
-            }
-            sb.Append(']');
+            WriteItems(sb, '[', ']', list.Count, i => WriteNode(sb, list[i]));
         }
     }
 }

@@ -3,24 +3,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+	// Settings are serialized auto-properties, so Instantiate copies them.
 	public abstract class Collider : Component
 	{
-		[SerializeField]
-		private bool m_Enabled = true;
-		[SerializeField]
-		private bool m_IsTrigger;
+		[field: SerializeField]
+		public bool enabled { get; set; } = true;
 
-		public bool enabled
-		{
-			get { return m_Enabled; }
-			set { m_Enabled = value; }
-		}
-
-		public bool isTrigger
-		{
-			get { return m_IsTrigger; }
-			set { m_IsTrigger = value; }
-		}
+		[field: SerializeField]
+		public bool isTrigger { get; set; }
 
 		// World-space axis-aligned box around the collider.
 		public Bounds bounds
@@ -55,101 +45,44 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		[SerializeField]
-		private Vector3 m_Center = Vector3.zero;
-		[SerializeField]
-		private Vector3 m_Size = Vector3.one;
+		[field: SerializeField]
+		public Vector3 center { get; set; } = Vector3.zero;
 
-		public Vector3 center
-		{
-			get { return m_Center; }
-			set { m_Center = value; }
-		}
-
-		public Vector3 size
-		{
-			get { return m_Size; }
-			set { m_Size = value; }
-		}
+		[field: SerializeField]
+		public Vector3 size { get; set; } = Vector3.one;
 
 		// Same as the box around the 8 corners put through TransformPoint.
 		internal override Bounds WorldBounds()
 		{
-			return Physics.OrientedBox(transform.TransformPoint(m_Center), transform.rotation, Vector3.Scale(transform.lossyScale, m_Size * 0.5f));
+			return Physics.OrientedBox(transform.TransformPoint(center), transform.rotation, Vector3.Scale(transform.lossyScale, size * 0.5f));
 		}
 	}
 
+	// Centred on the transform.
 	public class SphereCollider : Collider
 	{
-		[SerializeField]
-		private Vector3 m_Center = Vector3.zero;
-		[SerializeField]
-		private float m_Radius = 0.5f;
-
-		public Vector3 center
-		{
-			get { return m_Center; }
-			set { m_Center = value; }
-		}
-
-		public float radius
-		{
-			get { return m_Radius; }
-			set { m_Radius = value; }
-		}
+		[field: SerializeField]
+		public float radius { get; set; } = 0.5f;
 
 		internal override Bounds WorldBounds()
 		{
 			Vector3 s = Physics.Abs(transform.lossyScale);
-			float r = m_Radius * Mathf.Max(s.x, Mathf.Max(s.y, s.z));
-			return new Bounds(transform.TransformPoint(m_Center), Vector3.one * (2f * r));
+			float r = radius * Mathf.Max(s.x, Mathf.Max(s.y, s.z));
+			return new Bounds(transform.position, Vector3.one * (2f * r));
 		}
 	}
 
+	// The engine's default capsule: centred on the transform, upright along Y, height 2.
 	public class CapsuleCollider : Collider
 	{
-		[SerializeField]
-		private Vector3 m_Center = Vector3.zero;
-		[SerializeField]
-		private float m_Radius = 0.5f;
-		[SerializeField]
-		private float m_Height = 2f;
-		[SerializeField]
-		private int m_Direction = 1;
-
-		public Vector3 center
-		{
-			get { return m_Center; }
-			set { m_Center = value; }
-		}
-
-		public float radius
-		{
-			get { return m_Radius; }
-			set { m_Radius = value; }
-		}
-
-		public float height
-		{
-			get { return m_Height; }
-			set { m_Height = value; }
-		}
-
-		// 0 = X, 1 = Y, 2 = Z.
-		public int direction
-		{
-			get { return m_Direction; }
-			set { m_Direction = value; }
-		}
+		[field: SerializeField]
+		public float radius { get; private set; } = 0.5f;
 
 		internal override Bounds WorldBounds()
 		{
 			Vector3 s = Physics.Abs(transform.lossyScale);
-			int a = m_Direction, b = (a + 1) % 3, c = (a + 2) % 3;
-			float r = m_Radius * Mathf.Max(s[b], s[c]);
-			Vector3 half = new Vector3(r, r, r);
-			half[a] = Mathf.Max(m_Height * 0.5f * s[a], r);
-			return Physics.OrientedBox(transform.TransformPoint(m_Center), transform.rotation, half);
+			float r = radius * Mathf.Max(s.z, s.x);
+			return Physics.OrientedBox(transform.position, transform.rotation, new Vector3(r, Mathf.Max(s.y, r), r));
 		}
 	}
 
@@ -164,42 +97,21 @@ namespace UnityEngine
 	// An upright box of center ± (radius, height/2, radius), scaled, at the transform's position.
 	public class CharacterController : Collider
 	{
-		[SerializeField]
-		private Vector3 m_Center = Vector3.zero;
-		[SerializeField]
-		private float m_Height = 2f;
-		[SerializeField]
-		private float m_Radius = 0.5f;
-		[SerializeField]
-		private bool m_DetectCollisions = true;
+		[field: SerializeField]
+		public Vector3 center { get; private set; } = Vector3.zero;
+
+		[field: SerializeField]
+		public float height { get; set; } = 2f;
+
+		[field: SerializeField]
+		public float radius { get; set; } = 0.5f;
+
+		// Whether other controllers and rigidbodies collide with this one.
+		[field: SerializeField]
+		public bool detectCollisions { get; set; } = true;
 
 		private bool grounded;
 		private CollisionFlags flags;
-
-		public Vector3 center
-		{
-			get { return m_Center; }
-			set { m_Center = value; }
-		}
-
-		public float height
-		{
-			get { return m_Height; }
-			set { m_Height = value; }
-		}
-
-		public float radius
-		{
-			get { return m_Radius; }
-			set { m_Radius = value; }
-		}
-
-		// Whether other controllers and rigidbodies collide with this one.
-		public bool detectCollisions
-		{
-			get { return m_DetectCollisions; }
-			set { m_DetectCollisions = value; }
-		}
 
 		public bool isGrounded
 		{
@@ -214,8 +126,8 @@ namespace UnityEngine
 		internal override Bounds WorldBounds()
 		{
 			Vector3 s = transform.lossyScale;
-			Vector3 half = new Vector3(m_Radius, Mathf.Max(m_Height * 0.5f, m_Radius), m_Radius);
-			return new Bounds(transform.position + Vector3.Scale(s, m_Center), Physics.Abs(Vector3.Scale(s, half)) * 2f);
+			Vector3 half = new Vector3(radius, Mathf.Max(height * 0.5f, radius), radius);
+			return new Bounds(transform.position + Vector3.Scale(s, center), Physics.Abs(Vector3.Scale(s, half)) * 2f);
 		}
 
 		// Moves axis by axis (Y, X, Z), stopping a skin before solid colliders, and reports what it hit.
@@ -239,43 +151,24 @@ namespace UnityEngine
 			// A controller left inside a solid (spawned or moved there by a script) is pushed out first.
 			transform.position += Physics.PushOut(bounds, solids, new bool[3]);
 
-			List<ControllerColliderHit> hits = new List<ControllerColliderHit>();
-			List<Collider> blockers = new List<Collider>();
-			Vector3 direction = motion.normalized;
-			float moved = 0f;
-			foreach (int axis in new[] { 1, 0, 2 })
+			List<Collider> hits = new List<Collider>();
+			Physics.MoveAxisByAxis(transform, () => bounds, motion, solids, (axis, blockers) =>
 			{
-				float d = motion[axis];
-				if (d == 0f)
-				{
-					continue;
-				}
-				Vector3 delta = Vector3.zero;
-				delta[axis] = Physics.Sweep(bounds, axis, d, solids, blockers);
-				transform.position += delta;
-				moved += Mathf.Abs(delta[axis]);
-				if (blockers.Count == 0)
-				{
-					continue;
-				}
-				flags |= axis != 1 ? CollisionFlags.Sides : d < 0f ? CollisionFlags.Below : CollisionFlags.Above;
-				Bounds box = bounds;
-				Vector3 normal = Vector3.zero;
-				normal[axis] = d < 0f ? 1f : -1f;
+				flags |= axis != 1 ? CollisionFlags.Sides : motion[axis] < 0f ? CollisionFlags.Below : CollisionFlags.Above;
 				foreach (Collider c in blockers)
 				{
-					if (!hits.Exists(h => ReferenceEquals(h.collider, c)))
+					if (!hits.Exists(h => ReferenceEquals(h, c)))
 					{
-						hits.Add(new ControllerColliderHit(this, c, Physics.FacePoint(box, c.bounds, axis, normal[axis]), normal, direction, moved));
+						hits.Add(c);
 					}
 				}
-			}
+			});
 			grounded = (flags & CollisionFlags.Below) != 0;
-			foreach (ControllerColliderHit hit in hits)
+			foreach (Collider c in hits)
 			{
-				if (this != null && hit.collider != null)
+				if (this != null && c != null)
 				{
-					Physics.Message(gameObject, "OnControllerColliderHit", hit);
+					Physics.Message(gameObject, "OnControllerColliderHit", new ControllerColliderHit(c));
 				}
 			}
 			return flags;
@@ -284,31 +177,16 @@ namespace UnityEngine
 
 	public class ControllerColliderHit
 	{
-		internal ControllerColliderHit(CharacterController controller, Collider collider, Vector3 point, Vector3 normal, Vector3 moveDirection, float moveLength)
+		internal ControllerColliderHit(Collider collider)
 		{
-			this.controller = controller;
 			this.collider = collider;
-			this.point = point;
-			this.normal = normal;
-			this.moveDirection = moveDirection;
-			this.moveLength = moveLength;
 		}
 
-		public CharacterController controller { get; private set; }
 		public Collider collider { get; private set; }
-		public Vector3 point { get; private set; }
-		public Vector3 normal { get; private set; }
-		public Vector3 moveDirection { get; private set; }
-		public float moveLength { get; private set; }
 
 		public GameObject gameObject
 		{
 			get { return collider.gameObject; }
-		}
-
-		public Transform transform
-		{
-			get { return collider.transform; }
 		}
 	}
 }

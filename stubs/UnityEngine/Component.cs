@@ -38,11 +38,6 @@ namespace UnityEngine
 			set { gameObjectInternal.tag = value; }
 		}
 
-		public bool CompareTag(string otherTag)
-		{
-			return gameObjectInternal.CompareTag(otherTag);
-		}
-
 		public T GetComponent<T>()
 		{
 			return gameObjectInternal.GetComponent<T>();
@@ -51,16 +46,6 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			return gameObjectInternal.GetComponent(type);
-		}
-
-		public Component GetComponent(string type)
-		{
-			return gameObjectInternal.GetComponent(type);
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return gameObjectInternal.GetComponents<T>();
 		}
 
 		public T GetComponentInChildren<T>()
@@ -76,16 +61,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			return gameObjectInternal.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName)
-		{
-			gameObjectInternal.SendMessage(methodName);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			gameObjectInternal.SendMessage(methodName, value);
 		}
 	}
 
@@ -108,11 +83,6 @@ namespace UnityEngine
 				EngineHost.EnabledChanged(this);
 			}
 		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return m_Enabled && !ReferenceEquals(gameObjectInternal, null) && gameObjectInternal.activeInHierarchy; }
-		}
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -132,23 +102,9 @@ namespace UnityEngine
 			return StartCoroutine(routine);
 		}
 
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine c in coroutines)
-			{
-				c.done = true;
-			}
-			coroutines.Clear();
-		}
-
 		public void Invoke(string methodName, float time)
 		{
 			EngineHost.ScheduleInvoke(this, methodName, time);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 

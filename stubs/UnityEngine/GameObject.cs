@@ -14,10 +14,6 @@ namespace UnityEngine
 		public int layer;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name) : this(name, true)
 		{
 		}
@@ -38,11 +34,6 @@ namespace UnityEngine
 		public Transform transform
 		{
 			get { return _transform; }
-		}
-
-		public GameObject gameObject
-		{
-			get { return this; }
 		}
 
 		public bool activeSelf
@@ -72,11 +63,6 @@ namespace UnityEngine
 			bool was = activeInHierarchy;
 			_activeSelf = value;
 			EngineHost.ActiveChanged(this, was);
-		}
-
-		public bool CompareTag(string otherTag)
-		{
-			return tag == otherTag;
 		}
 
 		public T AddComponent<T>() where T : Component
@@ -140,6 +126,13 @@ namespace UnityEngine
 		public T[] GetComponents<T>()
 		{
 			List<T> found = new List<T>();
+			CollectComponents(found);
+			return found.ToArray();
+		}
+
+		// Adds this object's live components of type T to the list.
+		internal void CollectComponents<T>(List<T> found)
+		{
 			foreach (Component c in components)
 			{
 				if (c is T t && !c.destroyed)
@@ -147,18 +140,12 @@ namespace UnityEngine
 					found.Add(t);
 				}
 			}
-			return found.ToArray();
 		}
 
 		public T GetComponentInChildren<T>()
 		{
 			T[] all = GetComponentsInChildren<T>(false);
 			return all.Length > 0 ? all[0] : default(T);
-		}
-
-		public T[] GetComponentsInChildren<T>()
-		{
-			return GetComponentsInChildren<T>(false);
 		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -174,13 +161,7 @@ namespace UnityEngine
 			{
 				return;
 			}
-			foreach (Component c in go.components)
-			{
-				if (c is T t && !c.destroyed)
-				{
-					found.Add(t);
-				}
-			}
+			go.CollectComponents(found);
 			foreach (Transform child in go._transform.children)
 			{
 				CollectInChildren(child.gameObject, includeInactive, found);
@@ -195,11 +176,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value)
 		{
 			Send(methodName, value, true, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			Send(methodName, value, true, options);
 		}
 
 		// Calls the method on every script of this object by reflection, as Unity's messages do.

@@ -57,16 +57,6 @@ namespace UnityEngine
 			return name + " (" + GetType().Name + ")";
 		}
 
-		public static Object Instantiate(Object original)
-		{
-			return EngineHost.Clone(original, null, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return EngineHost.Clone(original, position, rotation);
-		}
-
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			return (T)EngineHost.Clone(original, null, null);
@@ -102,21 +92,9 @@ namespace UnityEngine
 			List<T> found = new List<T>();
 			foreach (GameObject go in EngineHost.ActiveObjects())
 			{
-				foreach (Component c in go.components)
-				{
-					if (c is T t && !c.destroyed)
-					{
-						found.Add(t);
-					}
-				}
+				go.CollectComponents(found);
 			}
 			return found.ToArray();
-		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			T[] all = FindObjectsOfType<T>();
-			return all.Length > 0 ? all[0] : null;
 		}
 	}
 
@@ -156,22 +134,16 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class TooltipAttribute : Attribute
 	{
-		public readonly string tooltip;
-
 		public TooltipAttribute(string tooltip)
 		{
-			this.tooltip = tooltip;
 		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HeaderAttribute : Attribute
 	{
-		public readonly string header;
-
 		public HeaderAttribute(string header)
 		{
-			this.header = header;
 		}
 	}
 

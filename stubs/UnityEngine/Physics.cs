@@ -81,97 +81,66 @@ namespace UnityEngine
 				}
 				body.Step(step, own, solids);
 			}
-			UpdateTriggers(colliders, bodyOf);
-			UpdateContacts(colliders, bodyOf);
+			// OnTriggerEnter/Stay/Exit: mover colliders (a controller, or a collider of a rigidbody) against
+			// every other collider, where one of the two is a trigger and the boxes meet. The message
+			// tells each side the other collider.
+			UpdatePairs(triggers, "OnTrigger", colliders, bodyOf,
+				m => m is CharacterController || !ReferenceEquals(bodyOf[m], null),
+				(m, mb, o) => (m.isTrigger || o.isTrigger) && mb.Intersects(o.bounds),
+				(self, other, touching) => other);
+			// OnCollisionEnter/Stay/Exit: a non-kinematic body's solid colliders against other solids they
+			// touch (controllers and other bodies included); kinematic or static pairs make no messages.
+			UpdatePairs(contacts, "OnCollision", colliders, bodyOf,
+				a => !a.isTrigger && !ReferenceEquals(bodyOf[a], null) && !bodyOf[a].isKinematic,
+				(a, ab, o) => !o.isTrigger && Blocks(o) && Touching(ab, o.bounds, out _),
+				MakeCollision);
 		}
 
-		// Mover colliders (a controller, or a collider of a rigidbody) against every other collider,
-		// where one of the two is a trigger and the boxes meet.
-		private static void UpdateTriggers(List<Collider> colliders, Dictionary<Collider, Rigidbody> bodyOf)
+		// Finds the pairs of a mover and another collider (not of the same body) that meet now, sends
+		// prefix + "Enter" or "Stay" about them and prefix + "Exit" about the pairs of 'current' that no
+		// longer meet, with what info(self, other, touching) makes for each side; then 'current' holds
+		// the pairs that still meet and are live.
+		private static void UpdatePairs(List<Pair> current, string prefix, List<Collider> colliders, Dictionary<Collider, Rigidbody> bodyOf,
+			Func<Collider, bool> isMover, Func<Collider, Bounds, Collider, bool> meet, Func<Collider, Collider, bool, object> info)
 		{
 			List<Pair> now = new List<Pair>();
 			HashSet<Pair> seen = new HashSet<Pair>();
 			foreach (Collider m in colliders)
 			{
-				if (!(m is CharacterController) && ReferenceEquals(bodyOf[m], null))
+				if (!isMover(m))
 				{
 					continue;
 				}
 				Bounds mb = m.bounds;
 				foreach (Collider o in colliders)
 				{
-					if ((m.isTrigger || o.isTrigger) && !SameBody(m, o, bodyOf) && mb.Intersects(o.bounds) && seen.Add(new Pair(m, o)))
+					if (!SameBody(m, o, bodyOf) && meet(m, mb, o) && seen.Add(new Pair(m, o)))
 					{
 						now.Add(new Pair(m, o));
 					}
 				}
 			}
-			HashSet<Pair> before = new HashSet<Pair>(triggers);
+			HashSet<Pair> before = new HashSet<Pair>(current);
 			foreach (Pair p in now)
 			{
-				string message = before.Contains(p) ? "OnTriggerStay" : "OnTriggerEnter";
-				SendPair(p, message, p.b, p.a, bodyOf);
+				SendPair(p, prefix + (before.Contains(p) ? "Stay" : "Enter"), info(p.a, p.b, true), info(p.b, p.a, true), bodyOf);
 			}
-			foreach (Pair p in triggers)
+			foreach (Pair p in current)
 			{
 				if (!seen.Contains(p))
 				{
-					SendPair(p, "OnTriggerExit", p.b, p.a, bodyOf);
+					SendPair(p, prefix + "Exit", info(p.a, p.b, false), info(p.b, p.a, false), bodyOf);
 				}
 			}
-			triggers.Clear();
-			triggers.AddRange(now.FindAll(p => IsLive(p.a) && IsLive(p.b)));
-		}
-
-		// A non-kinematic body's solid colliders against other solids they touch (controllers and other
-		// bodies included); kinematic or static pairs make no messages.
-		private static void UpdateContacts(List<Collider> colliders, Dictionary<Collider, Rigidbody> bodyOf)
-		{
-			List<Pair> now = new List<Pair>();
-			HashSet<Pair> seen = new HashSet<Pair>();
-			foreach (Collider a in colliders)
-			{
-				Rigidbody body = bodyOf[a];
-				if (a.isTrigger || ReferenceEquals(body, null) || body.isKinematic)
-				{
-					continue;
-				}
-				foreach (Collider o in colliders)
-				{
-					int axis;
-					if (!o.isTrigger && Blocks(o) && !SameBody(a, o, bodyOf) && Touching(a.bounds, o.bounds, out axis) && seen.Add(new Pair(a, o)))
-					{
-						now.Add(new Pair(a, o));
-					}
-				}
-			}
-			HashSet<Pair> before = new HashSet<Pair>(contacts);
-			foreach (Pair p in now)
-			{
-				string message = before.Contains(p) ? "OnCollisionStay" : "OnCollisionEnter";
-				SendPair(p, message, MakeCollision(p.a, p.b, bodyOf, true), MakeCollision(p.b, p.a, bodyOf, true), bodyOf);
-			}
-			foreach (Pair p in contacts)
-			{
-				if (!seen.Contains(p))
-				{
-					SendPair(p, "OnCollisionExit", MakeCollision(p.a, p.b, bodyOf, false), MakeCollision(p.b, p.a, bodyOf, false), bodyOf);
-				}
-			}
-			contacts.Clear();
-			contacts.AddRange(now.FindAll(p => IsLive(p.a) && IsLive(p.b)));
+			current.Clear();
+			current.AddRange(now.FindAll(p => IsLive(p.a) && IsLive(p.b)));
 		}
 
 		// What 'self' receives about touching 'other': the normal points out of other toward self.
-		private static Collision MakeCollision(Collider self, Collider other, Dictionary<Collider, Rigidbody> bodyOf, bool touching)
+		private static Collision MakeCollision(Collider self, Collider other, bool touching)
 		{
-			Rigidbody selfBody, otherBody;
-			bodyOf.TryGetValue(self, out selfBody);
-			bodyOf.TryGetValue(other, out otherBody);
 			Collision collision = new Collision();
 			collision.collider = other;
-			collision.rigidbody = otherBody;
-			collision.relativeVelocity = (selfBody != null ? selfBody.stepVelocity : Vector3.zero) - (otherBody != null ? otherBody.stepVelocity : Vector3.zero);
 			collision.contacts = new ContactPoint[0];
 			int axis;
 			if (touching && IsLive(self) && IsLive(other) && Touching(self.bounds, other.bounds, out axis))
@@ -179,7 +148,7 @@ namespace UnityEngine
 				Bounds s = self.bounds, o = other.bounds;
 				Vector3 normal = Vector3.zero;
 				normal[axis] = o.max[axis] - s.min[axis] <= s.max[axis] - o.min[axis] ? 1f : -1f;
-				collision.contacts = new[] { new ContactPoint(FacePoint(s, o, axis, normal[axis]), normal, self, other) };
+				collision.contacts = new[] { new ContactPoint(FacePoint(s, o, axis, normal[axis]), normal) };
 			}
 			return collision;
 		}
@@ -219,6 +188,7 @@ namespace UnityEngine
 			}
 		}
 
+		// Only whether something is hit; the hit details are left empty.
 		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
@@ -227,8 +197,6 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			bool found = false;
-			float best = maxDistance;
 			foreach (Collider c in LiveColliders())
 			{
 				if ((layerMask & (1 << c.gameObject.layer)) == 0)
@@ -239,26 +207,19 @@ namespace UnityEngine
 				Bounds grown = c.bounds;
 				grown.extents += Vector3.one * radius;
 				float t;
-				int axis;
-				if (grown.Contains(origin) || !RayBox(origin, dir, grown, out t, out axis) || t > best)
+				if (!grown.Contains(origin) && RayBox(origin, dir, grown, out t) && t <= maxDistance)
 				{
-					continue;
+					return true;
 				}
-				Vector3 normal = Vector3.zero;
-				normal[axis] = dir[axis] > 0f ? -1f : 1f;
-				hitInfo = new RaycastHit(c.bounds.ClosestPoint(origin + dir * t), normal, t, c);
-				best = t;
-				found = true;
 			}
-			return found;
+			return false;
 		}
 
-		// Slab test; t is where the ray enters the box and axis the face it enters through.
-		private static bool RayBox(Vector3 origin, Vector3 dir, Bounds box, out float t, out int axis)
+		// Slab test; t is where the ray enters the box.
+		private static bool RayBox(Vector3 origin, Vector3 dir, Bounds box, out float t)
 		{
 			float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
 			Vector3 lo = box.min, hi = box.max;
-			axis = 0;
 			for (int i = 0; i < 3; i++)
 			{
 				if (Mathf.Abs(dir[i]) < 1e-8f)
@@ -271,11 +232,7 @@ namespace UnityEngine
 					continue;
 				}
 				float t1 = (lo[i] - origin[i]) / dir[i], t2 = (hi[i] - origin[i]) / dir[i];
-				if (Mathf.Min(t1, t2) > enter)
-				{
-					enter = Mathf.Min(t1, t2);
-					axis = i;
-				}
+				enter = Mathf.Max(Mathf.Min(t1, t2), enter);
 				exit = Mathf.Min(exit, Mathf.Max(t1, t2));
 			}
 			t = enter;
@@ -287,21 +244,12 @@ namespace UnityEngine
 		// Enabled colliders on active objects, in hierarchy order.
 		internal static List<Collider> LiveColliders()
 		{
-			List<Collider> list = new List<Collider>();
-			foreach (GameObject go in EngineHost.ActiveObjects())
-			{
-				foreach (Component c in go.components)
-				{
-					if (c is Collider col && !c.destroyed && col.enabled)
-					{
-						list.Add(col);
-					}
-				}
-			}
+			List<Collider> list = new List<Collider>(Object.FindObjectsOfType<Collider>());
+			list.RemoveAll(c => !c.enabled);
 			return list;
 		}
 
-		internal static bool IsLive(Collider c)
+		private static bool IsLive(Collider c)
 		{
 			return c != null && c.enabled && c.gameObject.activeInHierarchy;
 		}
@@ -327,9 +275,31 @@ namespace UnityEngine
 			return (a is CharacterController && b.transform.IsChildOf(a.transform)) || (b is CharacterController && a.transform.IsChildOf(b.transform));
 		}
 
+		// Moves the transform by motion axis by axis (Y, X, Z), each time as far as Sweep lets the box
+		// get; blocked(axis, solids) hears of each axis on which solids stopped it.
+		internal static void MoveAxisByAxis(Transform mover, Func<Bounds> box, Vector3 motion, List<Collider> solids, Action<int, List<Collider>> blocked)
+		{
+			List<Collider> blockers = new List<Collider>();
+			foreach (int axis in new[] { 1, 0, 2 })
+			{
+				float d = motion[axis];
+				if (d == 0f)
+				{
+					continue;
+				}
+				Vector3 delta = Vector3.zero;
+				delta[axis] = Sweep(box(), axis, d, solids, blockers);
+				mover.position += delta;
+				if (blockers.Count > 0)
+				{
+					blocked(axis, blockers);
+				}
+			}
+		}
+
 		// How far a box moving along one axis by d may go before it comes a skin short of a solid in
 		// its way; solids it already overlaps are passed through. 'hits' gets the solids that stopped it.
-		internal static float Sweep(Bounds box, int axis, float d, List<Collider> solids, List<Collider> hits)
+		private static float Sweep(Bounds box, int axis, float d, List<Collider> solids, List<Collider> hits)
 		{
 			hits.Clear();
 			float reach = Mathf.Abs(d);
@@ -417,7 +387,7 @@ namespace UnityEngine
 		}
 
 		// A point on the face of 'other' that faces 'self' (normalSign: which side along axis).
-		internal static Vector3 FacePoint(Bounds self, Bounds other, int axis, float normalSign)
+		private static Vector3 FacePoint(Bounds self, Bounds other, int axis, float normalSign)
 		{
 			Vector3 p = Vector3.zero;
 			for (int i = 0; i < 3; i++)
@@ -453,57 +423,29 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		internal RaycastHit(Vector3 point, Vector3 normal, float distance, Collider collider)
-		{
-			this.point = point;
-			this.normal = normal;
-			this.distance = distance;
-			this.collider = collider;
-		}
-
-		public Vector3 point { get; private set; }
-		public Vector3 normal { get; private set; }
-		public float distance { get; private set; }
-		public Collider collider { get; private set; }
-
-		public Transform transform
-		{
-			get { return ReferenceEquals(collider, null) ? null : collider.transform; }
-		}
 	}
 
 	public struct ContactPoint
 	{
-		internal ContactPoint(Vector3 point, Vector3 normal, Collider thisCollider, Collider otherCollider)
+		internal ContactPoint(Vector3 point, Vector3 normal)
 		{
 			this.point = point;
 			this.normal = normal;
-			this.thisCollider = thisCollider;
-			this.otherCollider = otherCollider;
 		}
 
 		public Vector3 point { get; private set; }
 		public Vector3 normal { get; private set; }
-		public Collider thisCollider { get; private set; }
-		public Collider otherCollider { get; private set; }
 	}
 
 	// What a collision message tells one side about the other.
 	public class Collision
 	{
 		public Collider collider { get; internal set; }
-		public Rigidbody rigidbody { get; internal set; }
-		public Vector3 relativeVelocity { get; internal set; }
 		public ContactPoint[] contacts { get; internal set; }
 
 		public GameObject gameObject
 		{
 			get { return collider.gameObject; }
-		}
-
-		public Transform transform
-		{
-			get { return collider.transform; }
 		}
 	}
 

@@ -78,14 +78,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
-		Backspace = 8,
-		Tab = 9,
-		Return = 13,
-		Escape = 27,
-		Space = 32,
 		UpArrow = 273,
-		DownArrow = 274,
 		RightArrow = 275,
 		LeftArrow = 276
 	}
@@ -138,19 +131,9 @@ namespace UnityEngine
 			EngineHost.Write(Convert.ToString(message, CultureInfo.InvariantCulture));
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Log(message);
-		}
-
 		public static void LogWarning(object message)
 		{
 			EngineHost.Write("Warning: " + message);
-		}
-
-		public static void LogWarning(object message, Object context)
-		{
-			LogWarning(message);
 		}
 
 		public static void LogError(object message)
@@ -246,8 +229,7 @@ namespace UnityEngine
 
 		public static int GetInt(string key, int defaultValue)
 		{
-			object v;
-			return values.TryGetValue(key, out v) && v is int i ? i : defaultValue;
+			return Get(key, defaultValue);
 		}
 
 		public static void SetInt(string key, int value)
@@ -262,8 +244,14 @@ namespace UnityEngine
 
 		public static string GetString(string key, string defaultValue)
 		{
+			return Get(key, defaultValue);
+		}
+
+		// A key holding a value of another type gives the default.
+		private static T Get<T>(string key, T defaultValue)
+		{
 			object v;
-			return values.TryGetValue(key, out v) && v is string s ? s : defaultValue;
+			return values.TryGetValue(key, out v) && v is T t ? t : defaultValue;
 		}
 
 		public static void SetString(string key, string value)

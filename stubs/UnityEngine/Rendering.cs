@@ -42,10 +42,6 @@ namespace UnityEngine
 		[SerializeField]
 		private float m_PixelsPerUnit = 100f;
 
-		private Sprite()
-		{
-		}
-
 		public Sprite(Rect rect, float pixelsPerUnit)
 		{
 			m_Rect = rect;
@@ -65,10 +61,6 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		private Material()
-		{
-		}
-
 		public Material(string name)
 		{
 			this.name = name;
@@ -89,7 +81,6 @@ namespace UnityEngine
 		public Mesh sharedMesh
 		{
 			get { return m_Mesh; }
-			set { m_Mesh = value; }
 		}
 	}
 
@@ -108,14 +99,12 @@ namespace UnityEngine
 	public enum LightShadows
 	{
 		None,
-		Hard,
-		Soft
+		Hard
 	}
 
 	public class Light : Behaviour
 	{
 		public LightShadows shadows;
-		public float intensity = 1f;
 	}
 
 	public class ParticleSystem : Component
@@ -131,20 +120,10 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
-		public AudioClip()
-		{
-		}
-
-		public AudioClip(string name)
-		{
-			this.name = name;
-		}
 	}
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
-
 		// How many times Play was called.
 		public int playCount { get; private set; }
 
@@ -156,15 +135,7 @@ namespace UnityEngine
 
 	public enum TextAnchor
 	{
-		UpperLeft,
-		UpperCenter,
-		UpperRight,
-		MiddleLeft,
-		MiddleCenter,
-		MiddleRight,
-		LowerLeft,
-		LowerCenter,
-		LowerRight
+		UpperLeft
 	}
 
 	public class GUIStyleState

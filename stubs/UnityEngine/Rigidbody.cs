@@ -12,31 +12,20 @@ namespace UnityEngine
 		FreezeRotationX = 16,
 		FreezeRotationY = 32,
 		FreezeRotationZ = 64,
-		FreezePosition = 14,
-		FreezeRotation = 112,
-		FreezeAll = 126
+		FreezeRotation = 112
 	}
 
 	public enum ForceMode
 	{
 		Force = 0,
-		Impulse = 1,
 		VelocityChange = 2,
 		Acceleration = 5
 	}
 
+	// A body of mass 1: a force is an acceleration.
 	public class Rigidbody : Component
 	{
 		private const float MaxAngularVelocity = 7f; // the engine's default limit, in rad/s
-
-		[SerializeField]
-		private float m_Mass = 1f;
-		[SerializeField]
-		private bool m_UseGravity = true;
-		[SerializeField]
-		private bool m_IsKinematic;
-		[SerializeField]
-		private RigidbodyConstraints m_Constraints;
 
 		private Vector3 linear;
 		private Vector3 angular;
@@ -44,32 +33,16 @@ namespace UnityEngine
 		private Vector3 pendingAcceleration, pendingVelocityChange;
 		private Vector3 pendingAngularAcceleration, pendingAngularChange;
 		private bool sleeping;
-		// The velocity with which the body went into its last step, for Collision.relativeVelocity.
-		internal Vector3 stepVelocity;
 
-		public float mass
-		{
-			get { return m_Mass; }
-			set { m_Mass = value; }
-		}
+		// Settings are serialized auto-properties, so Instantiate copies them.
+		[field: SerializeField]
+		public bool useGravity { get; set; } = true;
 
-		public bool useGravity
-		{
-			get { return m_UseGravity; }
-			set { m_UseGravity = value; }
-		}
+		[field: SerializeField]
+		public bool isKinematic { get; set; }
 
-		public bool isKinematic
-		{
-			get { return m_IsKinematic; }
-			set { m_IsKinematic = value; }
-		}
-
-		public RigidbodyConstraints constraints
-		{
-			get { return m_Constraints; }
-			set { m_Constraints = value; }
-		}
+		[field: SerializeField]
+		public RigidbodyConstraints constraints { get; set; }
 
 		public Vector3 velocity
 		{
@@ -81,35 +54,15 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3 angularVelocity
-		{
-			get { return angular; }
-			set
-			{
-				angular = value;
-				sleeping &= value == Vector3.zero;
-			}
-		}
-
-		public void AddForce(Vector3 force)
-		{
-			AddForce(force, ForceMode.Force);
-		}
-
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
 			Accumulate(force, mode, ref pendingAcceleration, ref pendingVelocityChange);
 		}
 
-		// Torque turns into angular acceleration with the mass standing in for the inertia.
+		// Torque turns into angular acceleration with the mass (1) standing in for the inertia.
 		public void AddTorque(Vector3 torque)
 		{
-			AddTorque(torque, ForceMode.Force);
-		}
-
-		public void AddTorque(Vector3 torque, ForceMode mode)
-		{
-			Accumulate(torque, mode, ref pendingAngularAcceleration, ref pendingAngularChange);
+			Accumulate(torque, ForceMode.Force, ref pendingAngularAcceleration, ref pendingAngularChange);
 		}
 
 		private void Accumulate(Vector3 amount, ForceMode mode, ref Vector3 perSecond, ref Vector3 instant)
@@ -118,13 +71,13 @@ namespace UnityEngine
 			{
 				return;
 			}
-			float inverseMass = 1f / Mathf.Max(m_Mass, 1e-7f);
-			switch (mode)
+			if (mode == ForceMode.VelocityChange)
 			{
-				case ForceMode.Force: perSecond += amount * inverseMass; break;
-				case ForceMode.Acceleration: perSecond += amount; break;
-				case ForceMode.Impulse: instant += amount * inverseMass; break;
-				default: instant += amount; break;
+				instant += amount;
+			}
+			else
+			{
+				perSecond += amount;
 			}
 			sleeping = false;
 		}
@@ -142,11 +95,6 @@ namespace UnityEngine
 			sleeping = false;
 		}
 
-		public bool IsSleeping()
-		{
-			return sleeping;
-		}
-
 		private void ClearPending()
 		{
 			pendingAcceleration = pendingVelocityChange = pendingAngularAcceleration = pendingAngularChange = Vector3.zero;
@@ -154,20 +102,19 @@ namespace UnityEngine
 
 		private bool Frozen(RigidbodyConstraints flag)
 		{
-			return (m_Constraints & flag) != 0;
+			return (constraints & flag) != 0;
 		}
 
 		// One physics step: forces and gravity, constraints, a swept move against solids, push-out, rotation.
 		internal void Step(float dt, List<Collider> own, List<Collider> solids)
 		{
-			stepVelocity = Vector3.zero;
-			if (m_IsKinematic || sleeping)
+			if (isKinematic || sleeping)
 			{
 				ClearPending();
 				return;
 			}
 			linear += pendingAcceleration * dt + pendingVelocityChange;
-			if (m_UseGravity)
+			if (useGravity)
 			{
 				linear += Physics.gravity * dt;
 			}
@@ -190,7 +137,6 @@ namespace UnityEngine
 			{
 				angular = angular.normalized * MaxAngularVelocity;
 			}
-			stepVelocity = linear;
 
 			if (own.Count == 0)
 			{
@@ -198,22 +144,7 @@ namespace UnityEngine
 			}
 			else
 			{
-				List<Collider> blockers = new List<Collider>();
-				foreach (int axis in new[] { 1, 0, 2 })
-				{
-					float d = linear[axis] * dt;
-					if (d == 0f)
-					{
-						continue;
-					}
-					Vector3 delta = Vector3.zero;
-					delta[axis] = Physics.Sweep(Physics.Union(own), axis, d, solids, blockers);
-					transform.position += delta;
-					if (blockers.Count > 0)
-					{
-						linear[axis] = 0f;
-					}
-				}
+				Physics.MoveAxisByAxis(transform, () => Physics.Union(own), linear * dt, solids, (axis, blockers) => linear[axis] = 0f);
 				// A body put inside a collider (for example by a script moving its transform) is pushed out.
 				Vector3 push = Physics.PushOut(Physics.Union(own), solids, frozen);
 				transform.position += push;

@@ -8,9 +8,7 @@ namespace UnityEngine
 {
 	public enum TextureFormat
 	{
-		RGB24 = 3,
-		RGBA32 = 4,
-		ARGB32 = 5
+		RGB24 = 3
 	}
 
 	public class Texture : Object
@@ -24,11 +22,6 @@ namespace UnityEngine
 		{
 			get { return m_Width; }
 		}
-
-		public int height
-		{
-			get { return m_Height; }
-		}
 	}
 
 	public class Texture2D : Texture
@@ -39,17 +32,14 @@ namespace UnityEngine
 		// Row 0 is the bottom row, as in the engine.
 		private Color32[] pixels;
 
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
+		public Texture2D(int width, int height)
 		{
-		}
-
-		public Texture2D(int width, int height, TextureFormat format, bool mipChain)
-		{
-			this.format = format;
 			Resize(width, height);
 		}
 
-		public TextureFormat format { get; private set; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height)
+		{
+		}
 
 		private void Resize(int w, int h)
 		{
@@ -196,10 +186,7 @@ namespace UnityEngine
 		{
 			m_Width = width;
 			m_Height = height;
-			this.depth = depth;
 		}
-
-		public int depth { get; private set; }
 
 		internal static void ResetState()
 		{

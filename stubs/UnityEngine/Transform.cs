@@ -58,7 +58,6 @@ namespace UnityEngine
 		public Vector3 eulerAngles
 		{
 			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
 		}
 
 		public Vector3 localEulerAngles
@@ -70,17 +69,11 @@ namespace UnityEngine
 		public Vector3 forward
 		{
 			get { return rotation * Vector3.forward; }
-			set { rotation = Quaternion.LookRotation(value); }
 		}
 
 		public Vector3 right
 		{
 			get { return rotation * Vector3.right; }
-		}
-
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
 		}
 
 		public Transform parent
@@ -89,19 +82,9 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public Transform root
-		{
-			get { return ReferenceEquals(parentInternal, null) ? this : parentInternal.root; }
-		}
-
 		public int childCount
 		{
 			get { return children.Count; }
-		}
-
-		public void SetParent(Transform newParent)
-		{
-			SetParent(newParent, true);
 		}
 
 		// Reparenting keeps the world pose unless told otherwise, and may activate or deactivate the object.
@@ -204,11 +187,6 @@ namespace UnityEngine
 			return rotation * v;
 		}
 
-		public Vector3 InverseTransformDirection(Vector3 v)
-		{
-			return Quaternion.Inverse(rotation) * v;
-		}
-
 		public void Translate(Vector3 translation)
 		{
 			Translate(translation, Space.Self);
@@ -249,11 +227,6 @@ namespace UnityEngine
 			{
 				rotation = Quaternion.LookRotation(dir, Vector3.up);
 			}
-		}
-
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position);
 		}
 
 		public IEnumerator GetEnumerator()

@@ -19,11 +19,8 @@ namespace UnityEngine
 
 		public WWW(string url)
 		{
-			this.url = url;
 			Task.Run(() => Fetch(Redirect(url)));
 		}
-
-		public string url { get; private set; }
 
 		public bool isDone
 		{

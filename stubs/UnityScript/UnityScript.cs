@@ -13,12 +13,6 @@ namespace UnityScript.Lang
 
         public int length { get { return items.Count; } }
 
-        public object this[int index]
-        {
-            get { return items[index]; }
-            set { items[index] = value; }
-        }
-
         // Appends the value and returns the new length.
         public int Push(object value)
         {

@@ -7,14 +7,14 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
+	// The easings the game names, and easeOutExpo, the default.
 	public enum EaseType
 	{
-		linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic,
-		easeInQuart, easeOutQuart, easeInOutQuart, easeInSine, easeOutSine, easeInOutSine,
-		easeInExpo, easeOutExpo, easeInBack, easeOutBack, easeOutBounce
+		easeInQuad, easeOutQuad, easeInCubic, easeOutCubic, easeInQuart, easeInOutSine,
+		easeOutExpo, easeInBack, easeOutBack, easeOutBounce
 	}
 
-	public enum LoopType { none, loop, pingPong }
+	public enum LoopType { none, pingPong }
 
 	private enum Kind { MoveTo, MoveBy, ScaleTo, RotateTo, RotateBy, PunchScale, PunchPosition, ShakePosition, ShakeScale, ShakeRotation }
 
@@ -166,7 +166,7 @@ public class iTween : MonoBehaviour
 			return;
 		}
 		float t = time > 0f ? run / time : 1f;
-		t = loop == LoopType.pingPong ? Mathf.PingPong(t, 1f) : loop == LoopType.loop ? Mathf.Repeat(t, 1f) : t;
+		t = loop == LoopType.pingPong ? Mathf.PingPong(t, 1f) : t;
 		Apply(t);
 	}
 
@@ -373,17 +373,10 @@ public class iTween : MonoBehaviour
 		{
 			case EaseType.easeInQuad: return t * t;
 			case EaseType.easeOutQuad: return 1f - u * u;
-			case EaseType.easeInOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * u * u;
 			case EaseType.easeInCubic: return t * t * t;
 			case EaseType.easeOutCubic: return 1f - u * u * u;
-			case EaseType.easeInOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - 4f * u * u * u;
 			case EaseType.easeInQuart: return t * t * t * t;
-			case EaseType.easeOutQuart: return 1f - u * u * u * u;
-			case EaseType.easeInOutQuart: return t < 0.5f ? 8f * t * t * t * t : 1f - 8f * u * u * u * u;
-			case EaseType.easeInSine: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
-			case EaseType.easeOutSine: return Mathf.Sin(t * Mathf.PI / 2f);
 			case EaseType.easeInOutSine: return (1f - Mathf.Cos(t * Mathf.PI)) / 2f;
-			case EaseType.easeInExpo: return t <= 0f ? 0f : Mathf.Pow(2f, 10f * t - 10f);
 			case EaseType.easeOutExpo: return t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
 			case EaseType.easeInBack: return c3 * t * t * t - c1 * t * t;
 			case EaseType.easeOutBack: return 1f - c3 * u * u * u + c1 * u * u;
