@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using SimpleJSON;
@@ -97,11 +95,11 @@ public class GameOverTests
 	[Fact]
 	public void GiftPaysCoinsAndSetsTheNextGiftThreeMinutesAheadOnBothClocks()
 	{
-		using (TimeService service = new TimeService())
+		using (new ReplacementServer())
 		{
 			Game.Start();
 			TimeAndDate clock = Game.Get<TimeAndDate>("TimeAndDate");
-			service.WaitForOnlineTime(clock);
+			Game.UntilAnswered(() => clock.onlineTimeOk);
 			DieOn("Spikes");
 			Assert.True(Game.Active("Gift Row"));
 			Assert.False(Game.Active("Timer Row"));
@@ -426,40 +424,6 @@ public class GameOverTests
 				Thread.Sleep(due);
 			}
 			EngineHost.Step(dt);
-		}
-	}
-
-	// The replacement time service on a free local port, with the game's time requests sent to it.
-	private sealed class TimeService : IDisposable
-	{
-		private readonly PromoServer server;
-
-		public TimeService()
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			server = new PromoServer(port, Path.GetTempPath());
-			server.Start();
-			Environment.SetEnvironmentVariable("WWW_HOSTS", "api.xmltime.com=127.0.0.1:" + port);
-		}
-
-		public void WaitForOnlineTime(TimeAndDate clock)
-		{
-			Stopwatch waited = Stopwatch.StartNew();
-			while (!clock.onlineTimeOk && waited.Elapsed < TimeSpan.FromSeconds(10))
-			{
-				Thread.Sleep(20);
-				EngineHost.Step(Program.FrameTime);
-			}
-			Assert.True(clock.onlineTimeOk, "no online time");
-		}
-
-		public void Dispose()
-		{
-			Environment.SetEnvironmentVariable("WWW_HOSTS", null);
-			server.Dispose();
 		}
 	}
 }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.Json;
 using Prime31;
 using SIS;
@@ -420,45 +418,6 @@ public class MenuTests
 
 	// ---- Game news through the replacement server ----
 
-	private sealed class Server : IDisposable
-	{
-		private readonly PromoServer server;
-
-		public Server()
-		{
-			string dir = AppContext.BaseDirectory;
-			while (!Directory.Exists(Path.Combine(dir, "stubs", "WebServices", "sample")))
-			{
-				dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
-			}
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			server = new PromoServer(port, Path.Combine(dir, "stubs", "WebServices", "sample"));
-			server.Start();
-			Environment.SetEnvironmentVariable("WWW_HOSTS", "promo-server.example=127.0.0.1:" + port + ",api.xmltime.com=127.0.0.1:" + port);
-		}
-
-		public void Dispose()
-		{
-			Environment.SetEnvironmentVariable("WWW_HOSTS", null);
-			server.Dispose();
-		}
-	}
-
-	// Frames until the condition holds, giving the real HTTP answers real time.
-	private static void UntilAnswered(Func<bool> condition)
-	{
-		DateTime end = DateTime.UtcNow.AddSeconds(10);
-		while (!condition() && DateTime.UtcNow < end)
-		{
-			EngineHost.Step(Program.FrameTime);
-			System.Threading.Thread.Sleep(2);
-		}
-		Assert.True(condition(), "no answer in 10 s");
-	}
-
 	private static string NewsPath
 	{
 		get { return Path.Combine(Application.persistentDataPath, "gamenews.png"); }
@@ -469,19 +428,19 @@ public class MenuTests
 	[InlineData(false)]
 	public void GameNewsShowsOnTheSecondStart(bool yes)
 	{
-		using (new Server())
+		using (new ReplacementServer())
 		{
 			string data = Game.Start();
-			UntilAnswered(() => PlayerPrefs.HasKey("gamenewstexsize"));
+			Game.UntilAnswered(() => PlayerPrefs.HasKey("gamenewstexsize"));
 			Assert.Equal(3, PlayerPrefs.GetInt("gamenewsshow"));
 			Assert.False(Game.Active("GameNewsAd"));
 			TimeAndDate time = Game.Get<TimeAndDate>("TimeAndDate");
-			UntilAnswered(() => time.onlineTimeOk);
+			Game.UntilAnswered(() => time.onlineTimeOk);
 			double oslo = TimeZoneInfo.FindSystemTimeZoneById("Europe/Oslo").GetUtcOffset(DateTime.UtcNow).TotalSeconds;
 			Assert.InRange(time.secsFromStartDate - time.deviceSecsFromStartDate, oslo - 2, oslo + 2);
 
 			Game.Start(dataPath: data);
-			UntilAnswered(() => Game.Active("GameNewsAd"));
+			Game.UntilAnswered(() => Game.Active("GameNewsAd"));
 			Assert.Equal("Get it", Game.Label("GameNewsAd/Buttons/Yes-Button/Label"));
 			Assert.Equal("Later", Game.Label("GameNewsAd/Buttons/No-Button/Label"));
 			Assert.Equal("New game out now", Game.Label("GameNewsAd/Icon+Description/Label-Title"));
@@ -503,11 +462,11 @@ public class MenuTests
 	[InlineData("123456789", "newgame", "newgame", 1, "")]
 	public void GameNewsPicksTheCampaignByITunesId(string id, string stored, string campaign, int shows, string title)
 	{
-		using (new Server())
+		using (new ReplacementServer())
 		{
 			Game.Start(prefs: stored == null ? null : "\"tutID\": 99, \"gamenewscampaignName\": \"" + stored + "\", \"gamenewsshow\": 1");
 			Game.Get<GameFunctions>("GameFunctions").iTunesID = id;
-			UntilAnswered(() => PlayerPrefs.HasKey("gamenewstexsize") || PlayerPrefs.HasKey("gamenewsshow") && PlayerPrefs.GetInt("gamenewsshow") == 0);
+			Game.UntilAnswered(() => PlayerPrefs.HasKey("gamenewstexsize") || PlayerPrefs.HasKey("gamenewsshow") && PlayerPrefs.GetInt("gamenewsshow") == 0);
 			Assert.Equal(campaign, PlayerPrefs.GetString("gamenewscampaignName"));
 			Assert.Equal(shows, PlayerPrefs.GetInt("gamenewsshow"));
 			Assert.Equal(title, PlayerPrefs.GetString("gamenewsTitle"));
@@ -520,15 +479,15 @@ public class MenuTests
 	[InlineData(false)]
 	public void GameNewsImageCacheIsCheckedBySize(bool sameSize)
 	{
-		using (new Server())
+		using (new ReplacementServer())
 		{
 			string data = Game.Start();
-			UntilAnswered(() => PlayerPrefs.HasKey("gamenewstexsize"));
+			Game.UntilAnswered(() => PlayerPrefs.HasKey("gamenewstexsize"));
 			int size = PlayerPrefs.GetInt("gamenewstexsize");
 			byte[] marker = Enumerable.Repeat((byte)7, sameSize ? size : size + 1).ToArray();
 			File.WriteAllBytes(NewsPath, marker);
 			Game.Start(dataPath: data);
-			UntilAnswered(() => Game.Active("GameNewsAd"));
+			Game.UntilAnswered(() => Game.Active("GameNewsAd"));
 			byte[] cached = File.ReadAllBytes(NewsPath);
 			Assert.Equal(sameSize, cached.SequenceEqual(marker));
 			Assert.Equal(size, cached.Length);

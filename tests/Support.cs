@@ -90,6 +90,18 @@ public static class Game
 		Assert.True(condition(), "condition not reached in " + seconds + " s");
 	}
 
+	// Frames until the condition holds, giving downloads real time to answer.
+	public static void UntilAnswered(Func<bool> condition)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(10);
+		while (!condition() && DateTime.UtcNow < end)
+		{
+			EngineHost.Step(Program.FrameTime);
+			System.Threading.Thread.Sleep(2);
+		}
+		Assert.True(condition(), "no answer in 10 s");
+	}
+
 	// No script failed and no error was logged, apart from the lines given.
 	public static void NoErrors(params string[] allowed)
 	{
@@ -136,5 +148,33 @@ public static class Game
 				}
 			}
 		}
+	}
+}
+
+// The replacement promo and time server on a free port of this machine, with WWW_HOSTS pointing the game at it.
+public sealed class ReplacementServer : IDisposable
+{
+	private readonly PromoServer server;
+
+	public ReplacementServer()
+	{
+		string dir = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(dir, "stubs", "WebServices", "sample")))
+		{
+			dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+		}
+		System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		server = new PromoServer(port, Path.Combine(dir, "stubs", "WebServices", "sample"));
+		server.Start();
+		Environment.SetEnvironmentVariable("WWW_HOSTS", "promo-server.example=127.0.0.1:" + port + ",api.xmltime.com=127.0.0.1:" + port);
+	}
+
+	public void Dispose()
+	{
+		Environment.SetEnvironmentVariable("WWW_HOSTS", null);
+		server.Dispose();
 	}
 }
