@@ -40,9 +40,16 @@ public static class Program
 				continue;
 			}
 			Console.WriteLine("> " + line);
-			if (!Run(line))
+			try
 			{
-				break;
+				if (!Run(line))
+				{
+					break;
+				}
+			}
+			catch (Exception e) when (e is FormatException || e is ArgumentException)
+			{
+				Console.WriteLine("bad command: " + line);
 			}
 		}
 		PlayerPrefs.Save();
@@ -66,9 +73,15 @@ public static class Program
 				Scene.Swipe(rest);
 				break;
 			case "key":
-				Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true), true);
+				KeyCode key;
+				if (!Enum.TryParse(rest, true, out key))
+				{
+					Console.WriteLine("unknown key: " + rest + " (the game reads " + string.Join(", ", Enum.GetNames(typeof(KeyCode))) + ")");
+					break;
+				}
+				Input.SetKey(key, true);
 				EngineHost.Step(FrameTime);
-				Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true), false);
+				Input.SetKey(key, false);
 				break;
 			case "press":
 				Press(rest);
