@@ -126,10 +126,6 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	// A running coroutine: a stack of enumerators, so yielding another enumerator or coroutine nests.
 	public sealed class Coroutine : YieldInstruction
 	{
@@ -139,7 +135,6 @@ namespace UnityEngine
 		internal int waitFrame;
 		internal float waitUntil;
 		internal bool waitEndOfFrame;
-		internal bool waitFixed;
 		internal Coroutine waitFor;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)

@@ -13,7 +13,7 @@ namespace UnityEngine
 	{
 		private sealed class Callbacks
 		{
-			public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnGUI, OnDisable, OnDestroy;
+			public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, OnGUI, OnDisable, OnDestroy;
 		}
 
 		private struct Pending
@@ -73,7 +73,7 @@ namespace UnityEngine
 		}
 
 		// One frame of the player loop: Start, fixed steps with physics, Update, coroutines, Invoke,
-		// LateUpdate, OnGUI, end-of-frame coroutines and the destroys of this frame.
+		// OnGUI, end-of-frame coroutines and the destroys of this frame.
 		public static void Step(float deltaTime)
 		{
 			Step(deltaTime, null);
@@ -93,7 +93,6 @@ namespace UnityEngine
 				Time.BeginFixedStep();
 				Broadcast(c => c.FixedUpdate);
 				Physics.Simulate(Time.fixedDeltaTime);
-				ResumeCoroutines(co => co.waitFixed, co => co.waitFixed = false);
 				Time.EndFixedStep();
 			}
 			RunStarts();
@@ -109,9 +108,8 @@ namespace UnityEngine
 				}
 			}
 			Broadcast(c => c.Update);
-			ResumeCoroutines(co => !co.waitFixed && !co.waitEndOfFrame && Due(co), co => { });
+			ResumeCoroutines(co => !co.waitEndOfFrame && Due(co), co => { });
 			RunInvokes();
-			Broadcast(c => c.LateUpdate);
 			Broadcast(c => c.OnGUI);
 			ResumeCoroutines(co => co.waitEndOfFrame, co => co.waitEndOfFrame = false);
 			ProcessDestroys();
@@ -495,10 +493,6 @@ namespace UnityEngine
 				else if (y is WaitForEndOfFrame)
 				{
 					co.waitEndOfFrame = true;
-				}
-				else if (y is WaitForFixedUpdate)
-				{
-					co.waitFixed = true;
 				}
 				else if (y is Coroutine other && !other.done)
 				{

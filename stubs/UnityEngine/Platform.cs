@@ -18,9 +18,7 @@ namespace UnityEngine
 		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale = 1f;
 		public static float time;
-		public static float unscaledTime;
 		public static float unscaledDeltaTime;
-		public static float fixedTime;
 		public static int frameCount;
 
 		// Inside FixedUpdate the frame delta is the fixed step, as in the engine.
@@ -38,7 +36,7 @@ namespace UnityEngine
 		{
 			fixedDeltaTime = 0.02f;
 			timeScale = 1f;
-			time = unscaledTime = unscaledDeltaTime = fixedTime = _deltaTime = 0f;
+			time = unscaledDeltaTime = _deltaTime = 0f;
 			frameCount = 0;
 			_inFixedStep = false;
 		}
@@ -47,7 +45,6 @@ namespace UnityEngine
 		{
 			frameCount++;
 			unscaledDeltaTime = dt;
-			unscaledTime += dt;
 			_deltaTime = dt * timeScale;
 			time += _deltaTime;
 		}
@@ -55,7 +52,6 @@ namespace UnityEngine
 		internal static void BeginFixedStep()
 		{
 			_inFixedStep = true;
-			fixedTime += fixedDeltaTime;
 		}
 
 		internal static void EndFixedStep()
