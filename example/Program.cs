@@ -61,6 +61,7 @@ public static class Program
 	{
 		string[] words = line.Split(' ', 2);
 		string rest = words.Length > 1 ? words[1].Trim() : string.Empty;
+		string path = rest.Trim('"');
 		switch (words[0])
 		{
 			case "wait":
@@ -87,12 +88,12 @@ public static class Program
 				Press(rest);
 				break;
 			case "label":
-				UILabel label = Scene.Find(rest) != null ? Scene.Find(rest).GetComponent<UILabel>() : null;
-				Console.WriteLine(label == null ? "no label " + rest : rest + ": \"" + label.text.Replace("\n", "\\n") + "\"");
+				UILabel label = Scene.Find(path) != null ? Scene.Find(path).GetComponent<UILabel>() : null;
+				Console.WriteLine(label == null ? "no label " + path : path + ": \"" + label.text.Replace("\n", "\\n") + "\"");
 				break;
 			case "active":
-				GameObject go = Scene.Find(rest);
-				Console.WriteLine(go == null ? "no object " + rest : rest + ": " + (go.activeInHierarchy ? "active" : "inactive"));
+				GameObject go = Scene.Find(path);
+				Console.WriteLine(go == null ? "no object " + path : path + ": " + (go.activeInHierarchy ? "active" : "inactive"));
 				break;
 			case "pause":
 				EngineHost.ApplicationPause(true);

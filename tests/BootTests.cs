@@ -16,6 +16,7 @@ public class BootTests
 		Assert.False(temporary.activeSelf);
 		Assert.Equal("Player Spawner(Clone)", temporary.transform.parent.name);
 		Assert.Equal("Chicken", temporary.GetComponent<PlayerModel>().Name);
+		Assert.True(Game.Active("Light Intro") && !Game.Active("Light Game"));
 		Game.Run("wait 3");
 		Assert.Equal(Scene.BundleId, GameFunctions.bundleId);
 		Assert.Equal(0, PlayerPrefs.GetInt("Tutorial"));
@@ -27,14 +28,15 @@ public class BootTests
 		Assert.True(Game.Active("Logo3D/Logo") && temporary.activeSelf && Game.Active("HandTip"));
 		Assert.True(Game.Active("MainMenuGui"));
 		Assert.False(Game.Active("MainMenu/Button-Characters") || Game.Active("MainMenu/Button-Worlds"));
-		Assert.True(IntroCameraController.introCameraActive && Game.Active("Intro Cam") && Game.Active("Light Intro"));
+		Assert.True(IntroCameraController.introCameraActive && Game.Active("Intro Cam"));
+		Assert.True(Game.Active("Light Game") && !Game.Active("Light Intro"));
 		GameObject secondIntro = UnityEngine.Object.Instantiate(Scene.Find("IntroCamera"));
 		Game.Run("wait 0.1");
 		Assert.True(secondIntro == null);
 		Assert.True(Game.Logged("Flurry: session started (key FLURRY-KEY"));
 		Assert.Equal(new long[] { 86400, 259200, 604800 }, EtceteraAndroid.pendingNotifications.Select(n => n.secondsFromNow));
 		Assert.Equal("Your gift is ready! Play 'Voxel Runner' now", EtceteraAndroid.pendingNotifications[0].text);
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 
 		PlayerPrefs.SetInt("tutID", 99);
 		PlayerPrefs.SetInt("Shadows", 0);
@@ -55,6 +57,6 @@ public class BootTests
 		Assert.Equal("Pig", Scene.Find("TemporaryCharacter").GetComponent<PlayerModel>().Name);
 		Assert.Equal(LightShadows.None, Game.Get<GuiController>("GuiController").SceneLight.shadows);
 		Assert.True(Game.Active("MainMenu/Button-Characters") && Game.Active("MainMenu/Button-Worlds"));
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 	}
 }

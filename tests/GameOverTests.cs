@@ -40,7 +40,7 @@ public class GameOverTests
 		Assert.Equal(Path.Combine(Application.persistentDataPath, "Screenshot.png"), shots.ImagePath);
 		Assert.True(File.Exists(shots.ImagePath));
 		Assert.True(Game.Logged("Share: text \"Beat my best score: 500 in #wonderlands.\", subject \"New Game: Voxel Runner\", file " + shots.ImagePath));
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 	}
 
 	[Fact]
@@ -59,7 +59,7 @@ public class GameOverTests
 		Assert.Equal(1, SingletonBehavior<WorldSpawner>.Instance.Template.WorldIndex);
 		Assert.True(Game.Active("MainMenuGui"));
 		Assert.True(Game.Active("MainMenu/Button-Characters"));
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 	}
 
 	[Theory]
@@ -121,7 +121,7 @@ public class GameOverTests
 			{
 				Assert.Equal("Next spin: " + (100 - CoinHandler.coins), Game.Label("Label-CoinsLeft"));
 			}
-			Game.NoErrors("StartGameIntro");
+			Game.NoErrors();
 			Assert.Equal(180, onlineDelay);
 			Assert.Equal(180, deviceDelay);
 		}
@@ -225,7 +225,7 @@ public class GameOverTests
 		Assert.Equal(103, DBManager.GetFunds("Coins"));
 		Assert.Equal("You got 20 Coins!", Game.Label(Message));
 		Assert.True(Game.Active("Win Prize Row"));
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 	}
 
 	[Fact]
@@ -284,7 +284,7 @@ public class GameOverTests
 		Game.Run("press SecretCharacters exitButtonPressed", "wait 1");
 		Assert.False(Game.Active("Secret Character Panel"));
 		Assert.True(Game.Active("Gift Row"));
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 	}
 
 	// The run picks up 3 coins; the score rule is checked by a second round with the given score.
@@ -335,7 +335,7 @@ public class GameOverTests
 		Game.Run("press Actions buttonRate");
 		Assert.True(Game.Logged("OpenURL: market://details?id=" + Scene.BundleId));
 		Assert.Equal(1, PlayerPrefs.GetInt("rbpressed"));
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 	}
 
 	// ---- helpers ----

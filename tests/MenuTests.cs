@@ -79,7 +79,7 @@ public class MenuTests
 		Game.Run("press CarouselControl playButtonPressed");
 		Assert.False(Game.Active("Other/Carousel"));
 		Assert.True(Game.Active("MainMenuGui"));
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 	}
 
 	// The spin wraps at three quarters of the row and, once slow, stops two slots beyond the slot it was in.
@@ -150,7 +150,7 @@ public class MenuTests
 		Assert.Equal("Gold Miner", PlayerController.Instance.GetComponent<PlayerModel>().Name);
 		Assert.True(Gui.SceneLight.enabled && Game.Active("Light Game"));
 		Assert.False(Gui.PlayerLight.enabled || Game.Active("Light Character Select"));
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 	}
 
 	// Only a paid answer (the test's own) unlocks through CharacterHandler.chacracterPurchased; Penguin plays at night.
@@ -206,7 +206,7 @@ public class MenuTests
 		Assert.All(before, s => Assert.True(s == null));
 		Assert.NotEmpty(WorldSpawner.Structures);
 		Assert.All(WorldSpawner.Structures, s => Assert.Contains(s.name, names));
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 	}
 
 	// World 2 needs 16 owned characters, or 8 when the Yeti is one of them (the three free ones count).
@@ -267,7 +267,7 @@ public class MenuTests
 		int picked = WorldSpawner.Structures.SelectMany(s => s.GetComponentsInChildren<Coin>(true)).Count(c => !c.GetComponent<Collider>().enabled);
 		Assert.True(picked > 0);
 		Assert.Equal(1050 + 3 * picked, CoinHandler.coins);
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 	}
 
 	[Fact]
@@ -315,7 +315,7 @@ public class MenuTests
 		Assert.Equal(0f, AudioListener.volume);
 		Assert.False(AudioController.MusicPlaying);
 		Assert.Equal(new[] { 0, 0, 0, 0, 1 }, keys.Select(k => PlayerPrefs.GetInt(k)));
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 	}
 
 	[Fact]
@@ -376,7 +376,7 @@ public class MenuTests
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(Game.Active("MainMenuGui"));
 		Assert.False(Game.Active("IngameGui") || Game.Active("Pause Screen"));
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 	}
 
 	[Theory]
@@ -451,7 +451,7 @@ public class MenuTests
 			Assert.False(Game.Active("GameNewsAd"));
 			Assert.Equal(yes, Game.Logged("OpenURL: market://details?id=com.example.newgame"));
 			Assert.Equal(yes ? 0 : 2, PlayerPrefs.GetInt("gamenewsshow"));
-			Game.NoErrors("StartGameIntro");
+			Game.NoErrors();
 		}
 	}
 

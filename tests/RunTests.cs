@@ -68,7 +68,7 @@ public class RunTests
 		Assert.False(WorldMovement.Paused);
 		Assert.InRange(WorldMovement.MovedDistance, 6f, 8f);
 		Assert.Equal(((int)WorldMovement.MovedDistance).ToString(), Game.Label("Panel-InGame/Label-Distance"));
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 	}
 
 	[Fact]
@@ -93,7 +93,7 @@ public class RunTests
 			Assert.Null(AudioController.lastPlayed);
 		}
 		Game.Until(() => P.transform.position.y > Scene.GroundTop + 8.5f + 100f, 10);
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 	}
 
 	[Fact]
@@ -160,7 +160,7 @@ public class RunTests
 		Assert.True(WorldMovement.MovedDistance * WorldMovement.DistanceFactor > 3 * farthest);
 		Joined();
 		Assert.True(Segments().Last().transform.position.z > P.transform.position.z + 3 * Scene.Cell * Scene.SegmentLength);
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 	}
 
 	// Each segment starts where the one before ends.
@@ -198,7 +198,7 @@ public class RunTests
 		secrets.pickedUpDonuts = 100;
 		Game.Run("press GuiController setWorld " + Spawner.Template.WorldIndex, "wait 0.1");
 		Assert.Null(Segments()[1].transform.Find("Donut"));
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 	}
 
 	[Theory]
@@ -228,7 +228,7 @@ public class RunTests
 		Game.Until(() => Game.Active("Panel-GameOver"), 5);
 		Assert.True(File.Exists(SingletonBehavior<ScreenshotManager>.Instance.ImagePath));
 		Assert.Single(EngineHost.Log, l => l.Contains("Killed:"));
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 	}
 
 	[Fact]
@@ -240,7 +240,7 @@ public class RunTests
 		Assert.Equal(new[] { "Jump over the river.\nTouch to jump.", "Avoid obstacles.\nSwipe left or right to move." }, PlayTutorial(true));
 		Assert.True(PlayerController.Alive);
 		Assert.Equal(21, PlayerPrefs.GetInt("tutID"));
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 	}
 
 	[Theory]
@@ -402,7 +402,7 @@ public class RunTests
 		Assert.True(holy != null);
 		Game.Run("wait 0.2");
 		Assert.True(holy == null);
-		Game.NoErrors("StartGameIntro");
+		Game.NoErrors();
 	}
 
 	[Fact]

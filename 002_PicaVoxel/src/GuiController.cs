@@ -113,6 +113,18 @@ public class GuiController : GuiBehaviour<GuiController>
     }
 
     /// <summary>
+    /// Waits until the logo has tweened in, then ends the intro so the game light returns.
+    /// </summary>
+    private IEnumerator StartGameIntro()
+    {
+        while (!Logo3D.tweenDone)
+        {
+            yield return null;
+        }
+        GameObject.Find("IntroCameraController").SendMessage("endIntro");
+    }
+
+    /// <summary>
     /// Shows the GameOver menu.
     /// </summary>
     public void ShowGameOverGui()
