@@ -79,6 +79,9 @@ public class MenuTests
 		Game.Run("press CarouselControl playButtonPressed");
 		Assert.False(Game.Active("Other/Carousel"));
 		Assert.True(Game.Active("MainMenuGui"));
+		GameOverAfterSpikes();
+		Assert.Equal(((int)WorldMovement.MovedDistance).ToString(), Game.Label("Panel-GameOver/Label-Distance"));
+		Assert.Contains(new[] { "Actions/Row 0", "Actions/Row 1", "Actions/Row 2" }, Game.Active);
 		Game.NoErrors();
 	}
 
