@@ -266,10 +266,11 @@ public static partial class Scene
 		Row(teleport.gameObject, 0, 1, 4);
 
 		WorldSegment tutJump = Segment("TutJump");
-		River(tutJump, 5, 2);
-		Block("Tutorial", tutJump.gameObject, 0, 4.25f, V(144, 32, 4), 2, true).AddComponent<Tutorial>().tutname = "Jump";
+		// A drowning's droplets fly up to about 100 units, so the prompts stand farther than that from the river.
+		River(tutJump, 8, 2);
+		Block("Tutorial", tutJump.gameObject, 0, 0.25f, V(144, 32, 4), 2, true).AddComponent<Tutorial>().tutname = "Jump";
 		WorldSegment tutSwipe = Segment("TutSwipe");
-		Block("Tutorial", tutSwipe.gameObject, 0, 2, V(144, 32, 4), 2, true).AddComponent<Tutorial>().tutname = "Swipe";
+		Block("Tutorial", tutSwipe.gameObject, 0, 5, V(144, 32, 4), 2, true).AddComponent<Tutorial>().tutname = "Swipe";
 		Hazard(tutSwipe.gameObject, "Rock", 0, 7, V(14, 16, 14), Death.Spiked).AddComponent<SnapToGrid>();
 		Row(tutSwipe.gameObject, -1, 5, 4);
 		Row(tutSwipe.gameObject, 1, 5, 4);
@@ -302,7 +303,7 @@ public static partial class Scene
 		Block("WallRight", snowball.gameObject, 5, 5, V(16, 32, 160));
 		// Scaled down: the box physics stops a sphere a skin away from the player, so its radius check needs the room.
 		GameObject ball = At("Snowball", snowball.gameObject, -3.875f, 8, 6);
-		ball.transform.localRotation = Quaternion.Euler(0, 90, 0);
+		ball.transform.localRotation = Quaternion.Euler(90, 0, 0);
 		ball.transform.localScale = V(0.5f, 0.5f, 0.5f);
 		ball.AddComponent<SphereCollider>().radius = 16f;
 		S(ball.AddComponent<Snowball>(), "_speed", 30f, "_triggerDistance", 70f, "ThudSound", Clip("Thud"), "KillSound", Clip("Crunch"));

@@ -213,7 +213,7 @@ public class RunTests
 	[InlineData("LogGiant", "Logged")]
 	[InlineData("Snowman", "Snowballed")]
 	[InlineData("Yeti", "Icicled")]
-	[InlineData("Snowball", "FlattenedVertical")]
+	[InlineData("Plain Plain Plain Plain Plain Snowball", "FlattenedVertical")]
 	[InlineData("Bandit", "FlattenedVertical")]
 	[InlineData("Crusher", "FlattenedVertical")]
 	[InlineData("FallingBridge", "Drowned")]
@@ -222,8 +222,8 @@ public class RunTests
 	public void EachHazardKillsWithItsDeathType(string hazard, string death)
 	{
 		// With seed 2 the first crusher crosses the middle lane just as the player passes it.
-		Start(2, hazard);
-		Game.Until(() => !PlayerController.Alive, 30);
+		Start(2, hazard.Split(' '));
+		Game.Until(() => !PlayerController.Alive, 60);
 		Assert.Equal("Warning: Killed: " + death, EngineHost.Log.First(l => l.Contains("Killed:")));
 		Game.Until(() => Game.Active("Panel-GameOver"), 5);
 		Assert.True(File.Exists(SingletonBehavior<ScreenshotManager>.Instance.ImagePath));
@@ -241,6 +241,20 @@ public class RunTests
 		Assert.True(PlayerController.Alive);
 		Assert.Equal(21, PlayerPrefs.GetInt("tutID"));
 		Game.NoErrors();
+	}
+
+	// A drowning's splash must not bring the Jump prompt back over the game over.
+	[Fact]
+	public void TutorialRunThatDrownsEndsOnTheGameOver()
+	{
+		Game.Start(tutorialDone: false);
+		Game.Run("wait 3", "press MainMenu startGameButton", "wait 8", "press Panel-Message hideInfoMessage");
+		Game.Until(() => Game.Active("Panel-GameOver"), 10);
+		Game.Run("wait 5");
+		Assert.Equal("Warning: Killed: Drowned", EngineHost.Log.First(l => l.Contains("Killed:")));
+		Assert.Equal(11, PlayerPrefs.GetInt("tutID"));
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(Game.Active("Panel-Message/Message"));
 	}
 
 	[Theory]
@@ -278,12 +292,12 @@ public class RunTests
 				Assert.False(WorldMovement.Paused || Game.Active("Panel-Message/Message"));
 				Assert.Equal(1f, Time.timeScale);
 			}
-			if (!jumped && P.transform.position.z > jump.position.z + 64)
+			if (!jumped && P.transform.position.z > jump.position.z + 112)
 			{
 				jumped = true;
 				Game.Run("tap");
 			}
-			if (!swiped && P.transform.position.z > swipe.position.z + 40)
+			if (!swiped && P.transform.position.z > swipe.position.z + 84)
 			{
 				swiped = true;
 				Game.Run("swipe left");
