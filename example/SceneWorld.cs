@@ -381,11 +381,6 @@ public static partial class Scene
 		return Obj(name, parent, MiddleLane + lane * Cell, GroundTop + up, z * Cell, active);
 	}
 
-	public static GameObject AddCoin(WorldSegment segment, int lane, float z)
-	{
-		return Coin(segment.gameObject, lane, z);
-	}
-
 	private static GameObject Coin(GameObject parent, float lane, float z, float up = 8f)
 	{
 		GameObject coin = Pickup(parent, "Coin", lane, z, up);

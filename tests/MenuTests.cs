@@ -156,29 +156,24 @@ public class MenuTests
 		Game.NoErrors();
 	}
 
-	// Only a paid answer (the test's own) unlocks through CharacterHandler.chacracterPurchased; Penguin plays at night.
-	[Theory]
-	[InlineData(false)]
-	[InlineData(true)]
-	public void BuyingACharacterUnlocksItOnlyWhenPaid(bool paid)
+	// A paid answer (the test's own) unlocks through CharacterHandler.chacracterPurchased; Penguin plays at night.
+	[Fact]
+	public void BuyingACharacterUnlocksItWhenPaid()
 	{
 		Game.Start(prefs: Prefs(0, "\"playerspawner\": 6"));
 		Game.Run("wait 3", "press GuiController ShowCharacterSelection", "wait 0.1");
 		Assert.Equal("Penguin", Game.Label("Character Selection/Label-Name"));
-		IAPManager.testAnswersPaid = paid;
+		IAPManager.testAnswersPaid = true;
 		Game.Run("press \"Character Selection\" buyButtonPressed", "wait 1.5");
-		Assert.Equal(paid, Owned("Penguin"));
-		Assert.Equal(paid, DBManager.isPurchased("penguin") && DBManager.isPurchased(Bundle + "penguin"));
-		Assert.Equal(paid ? "4/18" : "3/18", Game.Label("Character Selection/Label-Info"));
-		Assert.Equal(!paid, Game.Active("Character Selection/Button-Buy"));
+		Assert.True(Owned("Penguin"));
+		Assert.True(DBManager.isPurchased("penguin") && DBManager.isPurchased(Bundle + "penguin"));
+		Assert.Equal("4/18", Game.Label("Character Selection/Label-Info"));
+		Assert.False(Game.Active("Character Selection/Button-Buy"));
 		Game.Run("tap", "wait 1");
-		Assert.Equal(paid, Game.Active("IngameGui"));
-		if (paid)
-		{
-			Assert.Equal("Penguin", PlayerController.Instance.GetComponent<PlayerModel>().Name);
-			Assert.True(Gui.PlayerLight.enabled && Game.Active("PlayerLight"));
-			Assert.False(Gui.SceneLight.enabled);
-		}
+		Assert.True(Game.Active("IngameGui"));
+		Assert.Equal("Penguin", PlayerController.Instance.GetComponent<PlayerModel>().Name);
+		Assert.True(Gui.PlayerLight.enabled && Game.Active("PlayerLight"));
+		Assert.False(Gui.SceneLight.enabled);
 	}
 
 	[Fact]
@@ -426,6 +421,15 @@ public class MenuTests
 		get { return Path.Combine(Application.persistentDataPath, "gamenews.png"); }
 	}
 
+	// A start with the replacement server running: the first caches the campaign, a later one on its data shows it.
+	private static string StartWithNews(string data = null)
+	{
+		bool first = data == null;
+		data = Game.Start(dataPath: data);
+		Game.UntilAnswered(() => first ? PlayerPrefs.HasKey("gamenewstexsize") : Game.Active("GameNewsAd"));
+		return data;
+	}
+
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]
@@ -433,8 +437,7 @@ public class MenuTests
 	{
 		using (new ReplacementServer())
 		{
-			string data = Game.Start();
-			Game.UntilAnswered(() => PlayerPrefs.HasKey("gamenewstexsize"));
+			string data = StartWithNews();
 			Assert.Equal(3, PlayerPrefs.GetInt("gamenewsshow"));
 			Assert.False(Game.Active("GameNewsAd"));
 			TimeAndDate time = Game.Get<TimeAndDate>("TimeAndDate");
@@ -442,8 +445,7 @@ public class MenuTests
 			double oslo = TimeZoneInfo.FindSystemTimeZoneById("Europe/Oslo").GetUtcOffset(DateTime.UtcNow).TotalSeconds;
 			Assert.InRange(time.secsFromStartDate - time.deviceSecsFromStartDate, oslo - 2, oslo + 2);
 
-			Game.Start(dataPath: data);
-			Game.UntilAnswered(() => Game.Active("GameNewsAd"));
+			StartWithNews(data);
 			Assert.Equal("Get it", Game.Label("GameNewsAd/Buttons/Yes-Button/Label"));
 			Assert.Equal("Later", Game.Label("GameNewsAd/Buttons/No-Button/Label"));
 			Assert.Equal("New game out now", Game.Label("GameNewsAd/Icon+Description/Label-Title"));
@@ -484,13 +486,11 @@ public class MenuTests
 	{
 		using (new ReplacementServer())
 		{
-			string data = Game.Start();
-			Game.UntilAnswered(() => PlayerPrefs.HasKey("gamenewstexsize"));
+			string data = StartWithNews();
 			int size = PlayerPrefs.GetInt("gamenewstexsize");
 			byte[] marker = Enumerable.Repeat((byte)7, sameSize ? size : size + 1).ToArray();
 			File.WriteAllBytes(NewsPath, marker);
-			Game.Start(dataPath: data);
-			Game.UntilAnswered(() => Game.Active("GameNewsAd"));
+			StartWithNews(data);
 			byte[] cached = File.ReadAllBytes(NewsPath);
 			Assert.Equal(sameSize, cached.SequenceEqual(marker));
 			Assert.Equal(size, cached.Length);

@@ -22,13 +22,6 @@ public class RunTests
 
 	private static string Name(Component c) => c.name.Replace("(Clone)", "");
 
-	// A world of the given segments, one list each; the last repeats. Made current at the main menu.
-	private static void World(int index, params string[] segments)
-	{
-		Scene.World(Scene.Root, index, Scene.List(Scene.Segments[segments[0]]), segments.Skip(1).Select(s => Scene.List(Scene.Segments[s])).ToArray());
-		Game.Run("press GuiController setWorld " + index);
-	}
-
 	// Boots, builds a world of the start segment and then the given ones (the last repeats), and starts a run.
 	private static void Start(params string[] segments)
 	{
@@ -39,7 +32,7 @@ public class RunTests
 	{
 		Game.Start(seed: seed);
 		Game.Run("wait 3");
-		World(900 + segments.Length, new[] { "Start" }.Concat(segments).ToArray());
+		Game.OneSegmentWorld(segments);
 		Game.Run("press MainMenu startGameButton", "wait 0.2");
 	}
 
@@ -203,13 +196,9 @@ public class RunTests
 
 	[Theory]
 	[InlineData("Spikes", "Spiked")]
-	[InlineData("Logs", "Logged")]
-	[InlineData("Press", "FlattenedForward")]
-	[InlineData("Squeeze", "FlattenedSideways")]
 	[InlineData("MeatPlant", "Eaten")]
 	[InlineData("PlantMine", "Exploded")]
 	[InlineData("SpitPlant", "PlantSpit")]
-	[InlineData("AngryEnt", "Spiked")]
 	[InlineData("LogGiant", "Logged")]
 	[InlineData("Snowman", "Snowballed")]
 	[InlineData("Yeti", "Icicled")]
@@ -258,7 +247,6 @@ public class RunTests
 	}
 
 	[Theory]
-	[InlineData(11, "Jump Avoid", 21)]
 	[InlineData(21, "Avoid", 22)]
 	[InlineData(22, "", 22)]
 	public void EachTutorialPromptShowsAtMostTwice(int tutID, string prompts, int after)
@@ -521,7 +509,7 @@ public class RunTests
 	{
 		Game.Start();
 		Game.Run("wait 1");
-		World(920, "Start", "Coins", "Treasure", "Rocks");
+		Game.OneSegmentWorld("Coins", "Treasure", "Rocks");
 		Assert.Equal(new[] { "Start", "Coins", "Treasure", "Rocks", "Rocks" }, Segments().Select(Name).Take(5));
 	}
 

@@ -109,13 +109,11 @@ public static class Game
 		Assert.True(errors.Length == 0, string.Join("\n", errors));
 	}
 
-	// Replaces the world with one made of the named segment after the start segment of the current world.
-	public static void OneSegmentWorld(string segment)
+	// Replaces the world with the start segment of the current world, then one segment of each name (the last repeats).
+	public static void OneSegmentWorld(params string[] segments)
 	{
 		WorldSpawner spawner = SingletonBehavior<WorldSpawner>.Instance;
-		WorldTemplate current = spawner.Template;
-		WorldTemplate world = Scene.World(Scene.Root, 900, current.Lists[0].List, Scene.List(Scene.Segments[segment]));
-		spawner.Template = world;
+		spawner.Template = Scene.World(Scene.Root, 900, spawner.Template.Lists[0].List, segments.Select(s => Scene.List(Scene.Segments[s])).ToArray());
 		PlayerController.End();
 		spawner.Clear(true);
 		spawner.Reset();

@@ -1,6 +1,5 @@
 // Stand-in for the SimpleJSON library (stubs/SimpleJSON), parsing with System.Text.Json.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
@@ -227,7 +226,7 @@ namespace SimpleJSON
         }
     }
 
-    public class JSONClass : JSONNode, IEnumerable<KeyValuePair<string, JSONNode>>
+    public class JSONClass : JSONNode
     {
         // Keys keep their insertion order.
         private readonly List<string> keys = new List<string>();
@@ -237,11 +236,6 @@ namespace SimpleJSON
         {
             get { return items.TryGetValue(key, out JSONNode n) ? n : new JSONMissing(); }
             set { Add(key, value); }
-        }
-
-        public override JSONNode this[int index]
-        {
-            get { return index >= 0 && index < keys.Count ? items[keys[index]] : new JSONMissing(); }
         }
 
         // Adds the key, or replaces the value when the key is already there.
@@ -254,14 +248,6 @@ namespace SimpleJSON
 
         public override string Value { get { return ToString(); } }
 
-        public IEnumerator<KeyValuePair<string, JSONNode>> GetEnumerator()
-        {
-            foreach (string k in keys)
-                yield return new KeyValuePair<string, JSONNode>(k, items[k]);
-        }
-
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
-
         internal override void Write(StringBuilder sb)
         {
             WriteItems(sb, '{', '}', keys.Count, i =>
@@ -273,7 +259,7 @@ namespace SimpleJSON
         }
     }
 
-    public class JSONArray : JSONNode, IEnumerable<JSONNode>
+    public class JSONArray : JSONNode
     {
         private readonly List<JSONNode> list = new List<JSONNode>();
 
@@ -288,9 +274,6 @@ namespace SimpleJSON
         }
 
         public override string Value { get { return ToString(); } }
-
-        public IEnumerator<JSONNode> GetEnumerator() { return list.GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 
         internal override void Write(StringBuilder sb)
         {

@@ -124,12 +124,8 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		// How many times Play was called.
-		public int playCount { get; private set; }
-
 		public void Play()
 		{
-			playCount++;
 		}
 	}
 

@@ -199,20 +199,7 @@ namespace UnityEngine
 
 		public void Rotate(Vector3 eulers)
 		{
-			Rotate(eulers, Space.Self);
-		}
-
-		public void Rotate(Vector3 eulers, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self)
-			{
-				localRotation = _localRotation * q;
-			}
-			else
-			{
-				rotation = q * rotation;
-			}
+			localRotation = _localRotation * Quaternion.Euler(eulers);
 		}
 
 		public void Rotate(Vector3 axis, float angle)

@@ -13,12 +13,16 @@ internal static class Program
         {
             if (args[i] == "--port") port = int.Parse(args[i + 1]);
             else if (args[i] == "--folder") folder = args[i + 1];
-            else { Console.Error.WriteLine("usage: WebServices [--port N] [--folder DIR]"); return 2; }
+            else folder = null;
         }
-        folder ??= DefaultFolder();
-        if (folder == null || !Directory.Exists(folder))
+        if (folder == null)
         {
-            Console.Error.WriteLine("folder not found: " + (folder ?? "sample"));
+            Console.Error.WriteLine("usage: WebServices [--port N] --folder DIR");
+            return 2;
+        }
+        if (!Directory.Exists(folder))
+        {
+            Console.Error.WriteLine("folder not found: " + folder);
             return 1;
         }
         using PromoServer server = new PromoServer(port, folder);
@@ -28,24 +32,5 @@ internal static class Program
         Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop.Set(); };
         stop.Wait();
         return 0;
-    }
-
-    // The "sample" folder next to WebServices.csproj, found from the current directory or the build output.
-    private static string DefaultFolder()
-    {
-        string[] starts = { Directory.GetCurrentDirectory(), AppContext.BaseDirectory };
-        foreach (string start in starts)
-        {
-            for (DirectoryInfo dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
-            {
-                string[] candidates = { Path.Combine(dir.FullName, "stubs", "WebServices"), dir.FullName };
-                foreach (string project in candidates)
-                {
-                    if (File.Exists(Path.Combine(project, "WebServices.csproj")) && Directory.Exists(Path.Combine(project, "sample")))
-                        return Path.Combine(project, "sample");
-                }
-            }
-        }
-        return null;
     }
 }

@@ -3,7 +3,6 @@ using System;
 using System.IO;
 using System.Net;
 using System.Text;
-using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Threading;
 
@@ -16,13 +15,11 @@ public sealed class PromoServer : IDisposable
 
     public PromoServer(int port, string folder)
     {
-        Port = port;
         this.folder = Path.GetFullPath(folder);
         BaseUrl = "http://127.0.0.1:" + port + "/";
         listener.Prefixes.Add(BaseUrl);
     }
 
-    public int Port { get; }
     public string BaseUrl { get; }
     public string Folder => folder;
 
@@ -119,88 +116,23 @@ public sealed class PromoServer : IDisposable
         Console.WriteLine(request.HttpMethod + " " + request.RawUrl + " -> " + status);
     }
 
-    // Only plain file names directly inside the folder; anything that could leave it is refused.
+    // A plain file in the folder, or null.
     private string ResolveFile(string name)
     {
-        if (name.Length == 0 || name.Contains('/') || name.Contains('\\') || name == "." || name == ".."
-            || name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
-            return null;
-        string full = Path.GetFullPath(Path.Combine(folder, name));
-        if (!string.Equals(Path.GetDirectoryName(full), folder.TrimEnd(Path.DirectorySeparatorChar), StringComparison.Ordinal))
-            return null;
+        string full = Path.Combine(folder, name);
         return File.Exists(full) ? full : null;
     }
 
     private static string ContentType(string file)
     {
-        switch (Path.GetExtension(file).ToLowerInvariant())
-        {
-            case ".txt": return "text/plain; charset=utf-8";
-            case ".json": return "application/json; charset=utf-8";
-            case ".jpg":
-            case ".jpeg": return "image/jpeg";
-            case ".png": return "image/png";
-            default: return "application/octet-stream";
-        }
+        return Path.GetExtension(file) == ".jpg" ? "image/jpeg" : "text/plain; charset=utf-8";
     }
 
-    // The time service's answer for Oslo at the given instant.
+    // The time service's answer for Oslo at the given instant: the local date and time of its first location.
     public static string OsloTimeJson(DateTime utcNow)
     {
-        TimeZoneInfo zone = TimeZoneInfo.FindSystemTimeZoneById("Europe/Oslo");
-        DateTime utc = DateTime.SpecifyKind(utcNow, DateTimeKind.Utc);
-        DateTime local = TimeZoneInfo.ConvertTimeFromUtc(utc, zone);
-        // Asked of the UTC instant, so the repeated hour in October is told apart.
-        bool dst = zone.IsDaylightSavingTime(utc);
-        TimeSpan total = zone.GetUtcOffset(utc);
-        int totalSecs = (int)total.TotalSeconds;
-        int baseSecs = (int)zone.BaseUtcOffset.TotalSeconds;
-        string offset = (total < TimeSpan.Zero ? "-" : "+") + Math.Abs(total.Hours) + ":" + Math.Abs(total.Minutes).ToString("00");
-
-        using MemoryStream stream = new MemoryStream();
-        using (Utf8JsonWriter w = new Utf8JsonWriter(stream, new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
-        {
-            w.WriteStartObject();
-            w.WriteNumber("version", 2);
-            w.WriteStartObject("info");
-            w.WriteString("version", "2");
-            w.WriteStartObject("billing");
-            w.WriteNumber("required", 0);
-            w.WriteEndObject();
-            w.WriteEndObject();
-            w.WriteStartArray("locations");
-            w.WriteStartObject();
-            w.WriteString("id", "187");
-            w.WriteStartObject("geo");
-            w.WriteString("name", "Oslo");
-            w.WriteStartObject("country");
-            w.WriteString("id", "no");
-            w.WriteString("name", "Norway");
-            w.WriteEndObject();
-            w.WriteEndObject();
-            w.WriteStartObject("time");
-            w.WriteString("iso", local.ToString("yyyy-MM-dd'T'HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
-            w.WriteStartObject("datetime");
-            w.WriteNumber("year", local.Year);
-            w.WriteNumber("month", local.Month);
-            w.WriteNumber("day", local.Day);
-            w.WriteNumber("hour", local.Hour);
-            w.WriteNumber("minute", local.Minute);
-            w.WriteNumber("second", local.Second);
-            w.WriteEndObject();
-            w.WriteStartObject("timezone");
-            w.WriteString("offset", offset);
-            w.WriteString("zoneabb", dst ? "CEST" : "CET");
-            w.WriteString("zonename", dst ? "Central European Summer Time" : "Central European Time");
-            w.WriteNumber("zoneoffset", baseSecs);
-            w.WriteNumber("zonedst", totalSecs - baseSecs);
-            w.WriteNumber("totaloffset", totalSecs);
-            w.WriteEndObject();
-            w.WriteEndObject();
-            w.WriteEndObject();
-            w.WriteEndArray();
-            w.WriteEndObject();
-        }
-        return Encoding.UTF8.GetString(stream.ToArray());
+        DateTime local = TimeZoneInfo.ConvertTimeFromUtc(DateTime.SpecifyKind(utcNow, DateTimeKind.Utc), TimeZoneInfo.FindSystemTimeZoneById("Europe/Oslo"));
+        var datetime = new { year = local.Year, month = local.Month, day = local.Day, hour = local.Hour, minute = local.Minute, second = local.Second };
+        return JsonSerializer.Serialize(new { locations = new[] { new { time = new { datetime } } } });
     }
 }
