@@ -3,6 +3,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 public static class Program
@@ -113,62 +114,25 @@ public static class Program
 		return true;
 	}
 
-	// An NGUI button: sends its message, with an optional argument, to the object at the path.
+	// Clicks the NGUI button, active in the hierarchy, whose message is METHOD to the object at PATH.
 	// A path with spaces is written in double quotes.
 	private static void Press(string rest)
 	{
-		string[] parts;
-		if (rest.StartsWith("\""))
+		int split = rest.StartsWith("\"") ? rest.IndexOf('"', 1) + 1 : rest.IndexOf(' ');
+		string path = split <= 0 ? rest : rest.Substring(0, split).Trim('"');
+		string method = split <= 0 ? string.Empty : rest.Substring(split).Trim();
+		if (method.Length == 0)
 		{
-			int close = rest.IndexOf('"', 1);
-			string[] tail = close < 0 ? new string[0] : rest.Substring(close + 1).Trim().Split(' ', 2);
-			parts = new string[1 + tail.Length];
-			parts[0] = close < 0 ? rest : rest.Substring(1, close - 1);
-			tail.CopyTo(parts, 1);
-		}
-		else
-		{
-			parts = rest.Split(' ', 3);
-		}
-		if (parts.Length < 2 || parts[1].Length == 0)
-		{
-			Console.WriteLine("usage: press PATH METHOD [ARG]");
+			Console.WriteLine("usage: press PATH METHOD");
 			return;
 		}
-		GameObject target = GameObject.Find(parts[0]);
-		if (target == null)
+		GameObject target = Scene.Find(path);
+		UIButtonMessage button = UnityEngine.Object.FindObjectsOfType<UIButtonMessage>().FirstOrDefault(b => target != null && b.target == target && b.functionName == method);
+		if (button == null)
 		{
-			Console.WriteLine("no active object " + parts[0]);
+			Console.WriteLine("no such button: " + method + " to " + path);
 			return;
 		}
-		if (parts.Length == 3)
-		{
-			object argument = Argument(parts[2]);
-			EngineHost.Step(FrameTime, () => target.SendMessage(parts[1], argument));
-		}
-		else
-		{
-			EngineHost.Step(FrameTime, () => target.SendMessage(parts[1]));
-		}
-	}
-
-	private static object Argument(string text)
-	{
-		int i;
-		float f;
-		bool b;
-		if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out i))
-		{
-			return i;
-		}
-		if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out f))
-		{
-			return f;
-		}
-		if (bool.TryParse(text, out b))
-		{
-			return b;
-		}
-		return text;
+		EngineHost.Step(FrameTime, button.OnClick);
 	}
 }

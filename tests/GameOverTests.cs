@@ -27,7 +27,8 @@ public class GameOverTests
 		Assert.Equal(distance, Saved("world1_highscores"));
 
 		ScreenshotManager shots = Game.Get<ScreenshotManager>("GuiController");
-		Game.Run("press Panel-GameOver showScreenshot", "wait 0.6");
+		Game.Send("Panel-GameOver", "showScreenshot");
+		Game.Run("wait 0.6");
 		Assert.True(Game.Active("Screenshot Panel"));
 		Assert.NotNull(shots.Screenshot);
 		Assert.Same(shots.Screenshot, Game.Get<UITexture>("Screenshot Panel/Texture").mainTexture);
@@ -69,7 +70,8 @@ public class GameOverTests
 		Game.Start(tutorialDone: false);
 		DieOn("Spikes");
 		Assert.True(Game.Active("Panel-GameOver/Tutorial"));
-		Game.Run("press Panel-GameOver showGameOverScreen " + distance, "wait 1");
+		Game.Send("Panel-GameOver", "showGameOverScreen", distance);
+		Game.Run("wait 1");
 		Assert.Equal(finished ? 99 : 0, PlayerPrefs.GetInt("tutID"));
 		Assert.Equal(!finished, Game.Active("Panel-GameOver/Tutorial"));
 		Assert.Equal(finished, Game.Active("Panel-Message/Message"));
@@ -188,7 +190,8 @@ public class GameOverTests
 		GiftNotDueFor(3600);
 		DieOn("Spikes");
 		Assert.False(Game.Active("Great Score Row"));
-		Game.Run("press Actions doActions " + scoreInfo, "wait 1");
+		Game.Send("Actions", "doActions", scoreInfo);
+		Game.Run("wait 1");
 		Assert.Equal(great, Game.Active("Row 0") && Game.Active("Great Score Row"));
 	}
 
@@ -201,7 +204,8 @@ public class GameOverTests
 		GiftNotDueFor(3600);
 		DieOn("Spikes");
 		Assert.Equal(coins + 3, CoinHandler.coins);
-		Game.Run("press Actions doActions 26:26", "wait 1");
+		Game.Send("Actions", "doActions", "26:26");
+		Game.Run("wait 1");
 		Assert.Equal(offered, Game.Active("Row 2") && Game.Active("Win Prize Row"));
 	}
 
@@ -209,14 +213,14 @@ public class GameOverTests
 	public void VideoRewardPaysCoinsAndOffersThePrize()
 	{
 		Boot("Coins", 80);
-		DieOn("Spikes");
+		DieUntilOffered("Video Row");
 		Assert.True(Prime31.Chartboost.hasCachedRewardedVideo("None"));
-		Assert.Equal(83, CoinHandler.coins);
+		int coins = CoinHandler.coins;
 		Game.Run("press Actions buttonVideo", "wait 1");
 		Assert.True(Game.Logged("videoNetwork=CHART, ok=True"));
 		Assert.True(Game.Logged("Chartboost: rewarded video at None watched"));
-		Assert.Equal(103, CoinHandler.coins);
-		Assert.Equal(103, DBManager.GetFunds("Coins"));
+		Assert.Equal(coins + 20, CoinHandler.coins);
+		Assert.Equal(coins + 20, DBManager.GetFunds("Coins"));
 		Assert.Equal("You got 20 Coins!", Game.Label(Message));
 		Assert.True(Game.Active("Win Prize Row"));
 		Game.NoErrors();
@@ -226,12 +230,15 @@ public class GameOverTests
 	public void VideoCallbackIsOneShotSoTheSecondRewardIsTheFallbackOf100Coins()
 	{
 		Game.Start();
-		DieOn("Spikes");
+		DieUntilOffered("Video Row");
 		int coins = CoinHandler.coins;
 		Game.Run("press Actions buttonVideo", "wait 4");
 		Assert.Equal(coins + 20, CoinHandler.coins);
+		Game.Run("press Panel-GameOver restartGame");
+		DieUntilOffered("Video Row");
+		coins = CoinHandler.coins;
 		Game.Run("press Actions buttonVideo", "wait 1");
-		Assert.Equal(coins + 120, CoinHandler.coins);
+		Assert.Equal(coins + 100, CoinHandler.coins);
 	}
 
 	// The network needs a few seconds to load the next video after one was watched.
@@ -239,9 +246,11 @@ public class GameOverTests
 	public void WithNoCachedVideoTheControllerSaysNoVideoAvailable()
 	{
 		Game.Start();
-		DieOn("Spikes");
+		DieUntilOffered("Video Row");
 		int coins = CoinHandler.coins;
-		Game.Run("press Actions buttonVideo", "press Actions buttonVideo", "wait 0.5");
+		Game.Run("press Actions buttonVideo");
+		Game.Send("VideoRewards", "showVideoReward");
+		Game.Run("wait 0.5");
 		Assert.Equal("No video available.", Game.Label("Panel-RequesterInfoOK/Requester/Label"));
 		Assert.True(Game.Active("Panel-RequesterInfoOK/Requester"));
 		Assert.Equal(coins + 20, CoinHandler.coins);
@@ -253,8 +262,11 @@ public class GameOverTests
 		Boot("piggyBank", 3);
 		DieOn("Spikes");
 		Assert.Equal(9, CoinHandler.coins);
+		Game.Run("press Panel-GameOver restartGame");
+		DieUntilOffered("Video Row");
+		int coins = CoinHandler.coins;
 		Game.Run("press Actions buttonVideo", "wait 1");
-		Assert.Equal(29, CoinHandler.coins);
+		Assert.Equal(coins + 20, CoinHandler.coins);
 	}
 
 	[Fact]
@@ -292,7 +304,8 @@ public class GameOverTests
 		Assert.Equal(coins + 3, Game.Get<SecretCharacters>("SecretCharacters").pickedUpCoins);
 		Game.Run("wait 6", "press SecretCharacters exitButtonPressed");
 		Assert.Equal(atGameOver, string.Join(",", Unlocked()));
-		Game.Run("press SecretCharacters gameOverCheckSecret " + score + ":" + score, "wait 3");
+		Game.Send("SecretCharacters", "gameOverCheckSecret", score + ":" + score);
+		Game.Run("wait 3");
 		Assert.Equal(string.Join(",", new[] { atGameOver, afterwards }.Where(s => s.Length > 0)), string.Join(",", Unlocked()));
 	}
 
@@ -325,7 +338,7 @@ public class GameOverTests
 	public void RateOpensTheMarketAndStoresThePress()
 	{
 		Game.Start();
-		DieOn("Spikes");
+		DieUntilOffered("Rate Row");
 		Game.Run("press Actions buttonRate");
 		Assert.True(Game.Logged("OpenURL: market://details?id=" + Scene.BundleId));
 		Assert.Equal(1, PlayerPrefs.GetInt("rbpressed"));
@@ -391,6 +404,19 @@ public class GameOverTests
 	private static string[] Unlocked()
 	{
 		return EngineHost.Log.Where(l => l.StartsWith("Character: ") && l.EndsWith(" Unlocked")).Select(l => l.Substring(11, l.Length - 20)).ToArray();
+	}
+
+	// Plays runs to the game over until the named row is offered (the first game over of a session offers no action).
+	private static void DieUntilOffered(string row)
+	{
+		GiftNotDueFor(3600);
+		DieOn("Spikes");
+		for (int run = 1; !Game.Active(row); run++)
+		{
+			Assert.True(run < 40, row + " never offered");
+			Game.Run("press Panel-GameOver restartGame");
+			DieOn("Spikes");
+		}
 	}
 
 	// A run on a slow device: frames of dt game seconds, fps of them a real second (FirstTimeBoot uses the real clock).

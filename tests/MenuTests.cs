@@ -91,7 +91,8 @@ public class MenuTests
 	{
 		string[] all = Buyable.Take(9).Append("yeti").ToArray();
 		Game.Start(prefs: Prefs(100, "", all));
-		Game.Run("wait 3", "press CarouselControl showCarousel");
+		Game.Run("wait 3");
+		Game.Send("CarouselControl", "showCarousel");
 		Game.Get<LuckyCarousel>("Lucky Carousel").Speed = 30;
 		Game.Run("press CarouselControl startCarousel");
 		Transform holder = Scene.Find("Panel-Carousel/Box/Character Holder").transform;
@@ -232,7 +233,7 @@ public class MenuTests
 	[Fact]
 	public void PiggyBankSlidesInAndItsPaidPurchaseTriplesCoinsAndPaysThousand()
 	{
-		Game.Start(prefs: Prefs(50));
+		string data = Game.Start(prefs: Prefs(50));
 		Game.Run("wait 3", "press \"Piggy Bank Button\" buttonPressed");
 		Transform panel = Scene.Find("Other/Piggy Bank").transform;
 		Transform piggy = Scene.Find("Piggy Bank/Piggy").transform;
@@ -251,8 +252,12 @@ public class MenuTests
 		Assert.False(panel.gameObject.activeInHierarchy);
 		Assert.Equal(50, CoinHandler.coins);
 
+		Assert.False(Game.Active("Piggy Bank Button/Button"));
+
+		// In portrait the button hides once pressed; the next start shows it again.
+		Game.Start(dataPath: data);
 		IAPManager.testAnswersPaid = true;
-		Game.Run("press \"Piggy Bank Button\" buttonPressed", "wait 0.5", "press \"Piggy Bank\" buyButtonPressed", "wait 1");
+		Game.Run("wait 3", "press \"Piggy Bank Button\" buttonPressed", "wait 0.5", "press \"Piggy Bank\" buyButtonPressed", "wait 1");
 		Assert.Equal(1050, CoinHandler.coins);
 		Assert.Equal(1050, DBManager.GetFunds("Coins"));
 		Assert.Equal(3, DBManager.GetPlayerData("piggyBank").AsInt);
@@ -266,6 +271,18 @@ public class MenuTests
 		Assert.True(picked > 0);
 		Assert.Equal(1050 + 3 * picked, CoinHandler.coins);
 		Game.NoErrors();
+	}
+
+	// Only the buttons that the screens show are clicked: a purchase callback or a hidden button changes nothing.
+	[Fact]
+	public void PressReachesOnlyShownButtons()
+	{
+		Game.Start(prefs: Prefs(150));
+		Game.Run("wait 3", "press CoinHandler piggyBankPurchased", "press Actions buttonWinPrize", "wait 1");
+		Assert.Equal(150, CoinHandler.coins);
+		Assert.Equal(0, DBManager.GetPlayerData("piggyBank").AsInt);
+		Assert.False(Game.Active("Other/Carousel"));
+		Assert.True(Game.Active("MainMenuGui"));
 	}
 
 	[Fact]
@@ -292,14 +309,15 @@ public class MenuTests
 		Game.Run("press Settings showSettings");
 		Assert.True(Game.Active("Settings Panel"));
 		Assert.False(Game.Active("Panel-Coins"));
-		Game.Run("press Settings buttonShadows", "press Settings buttonMute", "press Settings buttonMusic", "press Settings buttonRecording", "press Settings buttonReminders");
+		Assert.False(Game.Active("Settings Panel/Button-Recording"));
+		Game.Run("press Settings buttonShadows", "press Settings buttonMute", "press Settings buttonMusic", "press Settings buttonReminders");
 		Assert.Equal(LightShadows.None, Gui.SceneLight.shadows);
 		Assert.Equal(LightShadows.None, Gui.PlayerLight.shadows);
 		Assert.Equal(0f, AudioListener.volume);
 		Assert.False(AudioController.MusicPlaying);
 		string[] keys = { "Shadows", "AudioOn", "MusicOn", "RecordingOn", "notifications" };
-		Assert.Equal(new[] { 0, 0, 0, 0, 1 }, keys.Select(k => PlayerPrefs.GetInt(k)));
-		Assert.Equal(new[] { true, true, true, true, false }, new[] { "Shadows", "Sound", "Music", "Recording", "Reminders" }.Select(b => Scene.Find("Button-" + b + "/X").activeSelf));
+		Assert.Equal(new[] { 0, 0, 0, 1, 1 }, keys.Select(k => PlayerPrefs.GetInt(k)));
+		Assert.Equal(new[] { true, true, true, false, false }, new[] { "Shadows", "Sound", "Music", "Recording", "Reminders" }.Select(b => Scene.Find("Button-" + b + "/X").activeSelf));
 		Game.Run("press Settings buttonRestorePurchases");
 		Assert.True(Game.Logged("Store: restore of purchases not completed"));
 		Assert.True(Game.Active("Panel-ConnectingStore/Connecting"));
@@ -312,7 +330,7 @@ public class MenuTests
 		Assert.Equal(LightShadows.None, Gui.SceneLight.shadows);
 		Assert.Equal(0f, AudioListener.volume);
 		Assert.False(AudioController.MusicPlaying);
-		Assert.Equal(new[] { 0, 0, 0, 0, 1 }, keys.Select(k => PlayerPrefs.GetInt(k)));
+		Assert.Equal(new[] { 0, 0, 0, 1, 1 }, keys.Select(k => PlayerPrefs.GetInt(k)));
 		Game.NoErrors();
 	}
 
@@ -543,7 +561,8 @@ public class MenuTests
 
 		Game.Run("press TEST check");
 		Assert.Equal("NA", Game.Label("TEST/Label-Button2"));
-		Game.Run("press GuiController ShowLuckyCarousel", "press TEST check");
+		Game.Send("GuiController", "ShowLuckyCarousel");
+		Game.Run("press TEST check");
 		Assert.Equal("13", Game.Label("TEST/Label-Button2"));
 	}
 }

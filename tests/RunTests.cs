@@ -189,7 +189,8 @@ public class RunTests
 		float low = crate.localPosition.y;
 		Game.Until(() => crate.localPosition.y > low + 17.9f, 10);
 		secrets.pickedUpDonuts = 100;
-		Game.Run("press GuiController setWorld " + Spawner.Template.WorldIndex, "wait 0.1");
+		Game.Send("GuiController", "setWorld", Spawner.Template.WorldIndex);
+		Game.Run("wait 0.1");
 		Assert.Null(Segments()[1].transform.Find("Donut"));
 		Game.NoErrors();
 	}
@@ -340,7 +341,8 @@ public class RunTests
 	public void EffectControllerBurstsAndChains()
 	{
 		Game.Start();
-		Game.Run("wait 1", "press EffectController playEffect 2");
+		Game.Run("wait 1");
+		Game.Send("EffectController", "playEffect", 2);
 		Func<int, int> emitted = i => Scene.Find("Effect " + i + "/Emitter").GetComponent<ParticleSystem>().emittedCount;
 		Assert.True(Game.Active("Effect Camera"));
 		Assert.Equal("Effect2", NGUITools.lastSound);
@@ -378,7 +380,7 @@ public class RunTests
 		Assert.True(Quaternion.Angle(turned, windmill.rotation) > 1f);
 
 		Transform connecting = Scene.Find("Panel-ConnectingStore/Connecting").transform;
-		Game.Run("press Panel-ConnectingStore showConnectingMessage");
+		Game.Send("Panel-ConnectingStore", "showConnectingMessage");
 		Assert.True(connecting.gameObject.activeSelf && connecting.localPosition.y > 300);
 		Game.Run("wait 0.5");
 		Assert.Equal(0f, connecting.localPosition.y, 1);
@@ -386,11 +388,11 @@ public class RunTests
 		Assert.False(connecting.gameObject.activeSelf);
 		Assert.Equal(-400f, connecting.localPosition.y, 1);
 
-		Game.Run("press Transporting showSecretScreen");
+		Game.Send("Transporting", "showSecretScreen");
 		Assert.Equal(new[] { true, true, false }, new[] { Game.Active("Transporting Panel"), Game.Active("Label-ToSecret"), Game.Active("Label-GoBack") });
-		Game.Run("press Transporting showBackFromSecretScreen");
+		Game.Send("Transporting", "showBackFromSecretScreen");
 		Assert.Equal(new[] { true, false, true }, new[] { Game.Active("Transporting Panel"), Game.Active("Label-ToSecret"), Game.Active("Label-GoBack") });
-		Game.Run("press Transporting closeSecretScreen");
+		Game.Send("Transporting", "closeSecretScreen");
 		Assert.False(Game.Active("Transporting Panel"));
 
 		Game.Run("press MainMenu infoButtonPressed");
@@ -523,7 +525,7 @@ public class RunTests
 		const int Worlds = 150;
 		for (int i = 0; i < Worlds; i++)
 		{
-			Game.Run("press GuiController setWorld 1");
+			Game.Send("GuiController", "setWorld", 1);
 			List<string> names = Segments().Select(Name).ToList();
 			first[names[1]] = first.GetValueOrDefault(names[1]) + 1;
 			repeats.AddRange(names.Where((n, k) => k > 0 && n == names[k - 1]));

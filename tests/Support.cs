@@ -55,6 +55,23 @@ public static class Game
 		}
 	}
 
+	// A message that the game sends itself, delivered inside a frame as the program delivers a click.
+	public static void Send(string path, string method, object argument = null)
+	{
+		GameObject target = Scene.Find(path);
+		EngineHost.Step(Program.FrameTime, () =>
+		{
+			if (argument == null)
+			{
+				target.SendMessage(method);
+			}
+			else
+			{
+				target.SendMessage(method, argument);
+			}
+		});
+	}
+
 	public static string Label(string path)
 	{
 		return Scene.Find(path).GetComponent<UILabel>().text;

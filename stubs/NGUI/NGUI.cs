@@ -1,4 +1,4 @@
-// Stand-in for the NGUI user-interface plug-in (stubs/NGUI): labels, textures, the UI camera and NGUITools.
+// Stand-in for the NGUI user-interface plug-in (stubs/NGUI): labels, textures, button messages, the UI camera and NGUITools.
 using System;
 using UnityEngine;
 
@@ -28,6 +28,18 @@ public class UITexture : MonoBehaviour
 
 public class UICamera : MonoBehaviour
 {
+}
+
+// A button: a click sends functionName to target.
+public class UIButtonMessage : MonoBehaviour
+{
+	public GameObject target;
+	public string functionName;
+
+	public void OnClick()
+	{
+		target.SendMessage(functionName);
+	}
 }
 
 public static class NGUITools
