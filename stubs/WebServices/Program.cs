@@ -5,6 +5,8 @@ using System.Threading;
 
 internal static class Program
 {
+    private const string Usage = "usage: WebServices [--port N] --folder DIR";
+
     private static int Main(string[] args)
     {
         int port = 8642;
@@ -13,11 +15,11 @@ internal static class Program
         {
             if (args[i] == "--port") port = int.Parse(args[i + 1]);
             else if (args[i] == "--folder") folder = args[i + 1];
-            else folder = null;
+            else { Console.Error.WriteLine(Usage); return 2; }
         }
         if (folder == null)
         {
-            Console.Error.WriteLine("usage: WebServices [--port N] --folder DIR");
+            Console.Error.WriteLine(Usage);
             return 2;
         }
         if (!Directory.Exists(folder))
