@@ -89,7 +89,8 @@ public static class Program
 				Press(rest);
 				break;
 			case "label":
-				UILabel label = Scene.Find(path) != null ? Scene.Find(path).GetComponent<UILabel>() : null;
+				GameObject labelled = Scene.Find(path);
+				UILabel label = labelled != null ? labelled.GetComponent<UILabel>() : null;
 				Console.WriteLine(label == null ? "no label " + path : path + ": \"" + label.text.Replace("\n", "\\n") + "\"");
 				break;
 			case "active":
@@ -127,7 +128,7 @@ public static class Program
 			return;
 		}
 		GameObject target = Scene.Find(path);
-		UIButtonMessage button = UnityEngine.Object.FindObjectsOfType<UIButtonMessage>().FirstOrDefault(b => target != null && b.target == target && b.functionName == method);
+		UIButtonMessage button = target == null ? null : UnityEngine.Object.FindObjectsOfType<UIButtonMessage>().FirstOrDefault(b => b.target == target && b.functionName == method);
 		if (button == null)
 		{
 			Console.WriteLine("no such button: " + method + " to " + path);
