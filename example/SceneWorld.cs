@@ -270,10 +270,10 @@ public static partial class Scene
 		River(tutJump, 8, 2);
 		Block("Tutorial", tutJump.gameObject, 0, 0.25f, V(144, 32, 4), 2, true).AddComponent<Tutorial>().tutname = "Jump";
 		WorldSegment tutSwipe = Segment("TutSwipe");
-		Block("Tutorial", tutSwipe.gameObject, 0, 5, V(144, 32, 4), 2, true).AddComponent<Tutorial>().tutname = "Swipe";
-		Hazard(tutSwipe.gameObject, "Rock", 0, 7, V(14, 16, 14), Death.Spiked).AddComponent<SnapToGrid>();
-		Row(tutSwipe.gameObject, -1, 5, 4);
-		Row(tutSwipe.gameObject, 1, 5, 4);
+		Block("Tutorial", tutSwipe.gameObject, 0, 7, V(144, 32, 4), 2, true).AddComponent<Tutorial>().tutname = "Swipe";
+		Hazard(tutSwipe.gameObject, "Rock", 0, 9, V(14, 16, 14), Death.Spiked).AddComponent<SnapToGrid>();
+		Row(tutSwipe.gameObject, -1, 7, 3);
+		Row(tutSwipe.gameObject, 1, 7, 3);
 	}
 
 	private static void BuildSnow()

@@ -233,18 +233,41 @@ public class RunTests
 		Game.NoErrors();
 	}
 
-	// A drowning's splash must not bring the Jump prompt back over the game over.
+	// A drowning's splash must not bring a prompt back over the game over, whether at the river's near edge or, after
+	// a late jump, in its far half. The tutorial game over's own button leads to the menu with the tutorial world built again.
 	[Fact]
 	public void TutorialRunThatDrownsEndsOnTheGameOver()
 	{
 		Game.Start(tutorialDone: false);
 		Game.Run("wait 3", "press MainMenu startGameButton", "wait 8", "press Panel-Message hideInfoMessage");
-		Game.Until(() => Game.Active("Panel-GameOver"), 10);
-		Game.Run("wait 5");
-		Assert.Equal("Warning: Killed: Drowned", EngineHost.Log.First(l => l.Contains("Killed:")));
-		Assert.Equal(11, PlayerPrefs.GetInt("tutID"));
+		WorldSegment jump = Segments().First(s => Name(s) == "TutJump");
+		Assert.InRange(DrownInTutorial(jump, 11), 128, 136);
+		Game.Run("press Panel-GameOver restartGame");
+		Assert.True(Game.Active("MainMenuGui"));
+		Assert.Equal(100, Spawner.Template.WorldIndex);
+		Assert.True(jump == null);
+		Game.Run("wait 3", "press MainMenu startGameButton", "wait 8");
+		Assert.Equal("Jump over the river.\nTouch to jump.", Game.Label("Panel-Message/Message/Label"));
+		Game.Run("press Panel-Message hideInfoMessage", "wait 3.45", "tap");
+		Assert.InRange(DrownInTutorial(Segments().First(s => Name(s) == "TutJump"), 12), 152, 160);
+	}
+
+	// Waits for the drowning and then five seconds on the game over; returns where in the segment the player drowned.
+	private static float DrownInTutorial(WorldSegment jump, int tutID)
+	{
+		Game.Until(() => !PlayerController.Alive, 10);
+		float z = P.transform.position.z - jump.transform.position.z;
+		Game.Until(() => Game.Active("Panel-GameOver"), 5);
+		Game.Run("wait 1");
+		string distance = Game.Label("Panel-GameOver/Label-Distance");
+		Game.Run("wait 4");
+		Assert.Equal("Warning: Killed: Drowned", EngineHost.Log.Last(l => l.Contains("Killed:")));
+		Assert.Equal(tutID, PlayerPrefs.GetInt("tutID"));
 		Assert.Equal(1f, Time.timeScale);
 		Assert.False(Game.Active("Panel-Message/Message"));
+		Assert.True(Game.Active("Panel-GameOver/Tutorial"));
+		Assert.Equal(distance, Game.Label("Panel-GameOver/Label-Distance"));
+		return z;
 	}
 
 	[Theory]
@@ -286,7 +309,7 @@ public class RunTests
 				jumped = true;
 				Game.Run("tap");
 			}
-			if (!swiped && P.transform.position.z > swipe.position.z + 84)
+			if (!swiped && P.transform.position.z > swipe.position.z + 116)
 			{
 				swiped = true;
 				Game.Run("swipe left");
