@@ -239,14 +239,16 @@ public class RunTests
 	public void TutorialRunThatDrownsEndsOnTheGameOver()
 	{
 		Game.Start(tutorialDone: false);
-		Game.Run("wait 3", "press MainMenu startGameButton", "wait 8", "press Panel-Message hideInfoMessage");
+		Game.StartRun();
+		Game.Run("wait 8", "press Panel-Message hideInfoMessage");
 		WorldSegment jump = Segments().First(s => Name(s) == "TutJump");
 		Assert.InRange(DrownInTutorial(jump, 11), 128, 136);
 		Game.Run("press Panel-GameOver restartGame");
 		Assert.True(Game.Active("MainMenuGui"));
 		Assert.Equal(100, Spawner.Template.WorldIndex);
 		Assert.True(jump == null);
-		Game.Run("wait 3", "press MainMenu startGameButton", "wait 8");
+		Game.StartRun();
+		Game.Run("wait 8");
 		Assert.Equal("Jump over the river.\nTouch to jump.", Game.Label("Panel-Message/Message/Label"));
 		Game.Run("press Panel-Message hideInfoMessage", "wait 3.45", "tap");
 		Assert.InRange(DrownInTutorial(Segments().First(s => Name(s) == "TutJump"), 12), 152, 160);
