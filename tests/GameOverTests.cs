@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using SimpleJSON;
 using SIS;
 using UnityEngine;
@@ -184,6 +185,7 @@ public class GameOverTests
 	[InlineData(6, "100:120", false)]
 	[InlineData(6, "101:126", false)]
 	[InlineData(6, "101:124", true)]
+	[InlineData(6, "0:0", false)]
 	public void GreatScoreNeedsAScoreOver100AndOver80PercentOfTheBest(int totalPlays, string scoreInfo, bool great)
 	{
 		Game.Start(prefs: "\"tutID\": 99, \"TotalPlays\": " + totalPlays);
@@ -193,6 +195,23 @@ public class GameOverTests
 		Game.Send("Actions", "doActions", scoreInfo);
 		Game.Run("wait 1");
 		Assert.Equal(great, Game.Active("Row 0") && Game.Active("Great Score Row"));
+		Game.NoErrors();
+	}
+
+	// On Apple TV the timer is the only action before the fifth game, so a round after a timer round shows it again.
+	[Fact]
+	public void AppleTvOffersTheTimerAgainBeforeTheFifthGame()
+	{
+		Game.Start();
+		GiftNotDueFor(3600);
+		DieOn("Spikes");
+		AppleTV.appleTV = true;
+		for (int round = 0; round < 2; round++)
+		{
+			Assert.True(Task.Run(() => Game.Send("Actions", "doActions", "26:26")).Wait(10000), "doActions never returned");
+			Game.Run("wait 1");
+			Assert.True(Game.Active("Row 1") && Game.Active("Timer Row"));
+		}
 	}
 
 	[Theory]

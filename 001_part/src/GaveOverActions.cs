@@ -75,8 +75,8 @@ public class GaveOverActions : MonoBehaviour
 			int bestScore = UnityBuiltins.parseInt(scoreInfo.Substring(separatorIndex+1));
 			
 			// Integer division happens before the float conversion, so 85*100/100 gives 85 but
-			// 1*100/3 gives 33, not 33.33. A best score of zero throws here.
-			float percentage = (score*100)/bestScore;
+			// 1*100/3 gives 33, not 33.33. A best score of zero counts as 0 percent.
+			float percentage = bestScore == 0 ? 0 : (score*100)/bestScore;
 			if(gamesPlayedTotal > 6 && score > 100 && (percentage > 80))			
 				action = "greatscore";			
 		}
@@ -112,8 +112,9 @@ public class GaveOverActions : MonoBehaviour
 				if(action != "winprize" && action != "freegift")
 				{
 					// Re-rolls until the action differs from the last one. Drawing "winprize" or
-					// "freegift" clears prevAction, so the loop ends on the next draw.
-					while(action == prevAction)
+					// "freegift" clears prevAction, so the loop ends on the next draw. On Apple TV
+					// before the fifth game the timer is the only draw, so it may repeat.
+					while(action == prevAction && !(AppleTV.appleTV && gamesPlayed < 5))
 					{
 						action = chooseAction();
 						if(action == "winprize" || action == "freegift")
@@ -188,7 +189,7 @@ public class GaveOverActions : MonoBehaviour
 			{				
 				r = Random.Range(0,100);
 				
-				if((typeof(Advertisement) == null) && !Chartboost.hasCachedRewardedVideo("None"))
+				if((!Advertisement.isSupported || !Advertisement.isReady("rewardedVideoZone")) && !Chartboost.hasCachedRewardedVideo("None"))
 					action = "novideo";
 				
 				if(r <= 30)
@@ -606,6 +607,7 @@ public class GaveOverActions : MonoBehaviour
 			go.SendMessage("rateButtonPressed");
 		
 		PlayerPrefs.SetInt("rbpressed", gameVersion);
+		rbpressed = gameVersion;
 	}
 	
 	public virtual void buttonWinPrize ()
