@@ -126,7 +126,7 @@ public class MenuTests
 		Assert.False(Game.Active("Panel-Coins"));
 		Assert.Equal(12, Slot("Character Selection"));
 		Assert.Equal("Yeti", Game.Label("Character Selection/Label-Name"));
-		Assert.Equal("2", Game.Label("Character Selection/Label-Price"));
+		Assert.Equal("1.99", Game.Label("Character Selection/Label-Price"));
 		Assert.True(Game.Active("Character Selection/Button-Buy"));
 		Assert.Equal("4/18", Game.Label("Character Selection/Label-Info"));
 		Game.Run("press \"Character Selection\" buyButtonPressed");
@@ -522,9 +522,9 @@ public class MenuTests
 		Game.Start();
 		string[] lines = File.ReadAllLines(Path.Combine(Application.dataPath, "IAP-Export.txt")).Where(l => l.Length > 0).ToArray();
 		Assert.Equal(11, lines.Length);
-		Assert.Equal(Bundle + "pig,published,managed_by_android,false,en_US;Pig;Get Pig,true,8000000", lines[0]);
-		Assert.Equal(Bundle + "yeti,published,managed_by_android,false,en_US;Yeti;Get Yeti,true,16000000", lines[9]);
-		Assert.Equal(Bundle + "piggybank,published,managed_by_android,false,en_US;Piggy Bank;Get Piggy Bank,true,24000000", lines[10]);
+		Assert.Equal(Bundle + "pig,published,managed_by_android,false,en_US;Pig;Get Pig,true,7920000", lines[0]);
+		Assert.Equal(Bundle + "yeti,published,managed_by_android,false,en_US;Yeti;Get Yeti,true,15920000", lines[9]);
+		Assert.Equal(Bundle + "piggybank,published,managed_by_android,false,en_US;Piggy Bank;Get Piggy Bank,true,23920000", lines[10]);
 		Assert.DoesNotContain(lines, l => l.Contains("restore") || l.StartsWith("rabbit"));
 	}
 

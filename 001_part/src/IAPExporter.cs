@@ -40,10 +40,10 @@ public class IAPExporter : MonoBehaviour
 					IAPObject item = iap.items[k];
 					if (item.id != "restore")
 					{
-						// Price in NOK millionths: with a realPrice of "2" and rate 8, 2*8*1000000
-						// = 16000000. A fractional price loses its decimals when parsed as an int.
-						int costNOK = UnityBuiltins.parseInt(item.realPrice);
-						costNOK = costNOK * kursUSDNOK * 1000000;
+						// Price in NOK millionths: with a realPrice of "1.99" and rate 8,
+						// 1.99*8*1000000 = 15920000.
+						float priceUSD = UnityBuiltins.parseFloat(item.realPrice);
+						int costNOK = Mathf.RoundToInt(priceUSD * kursUSDNOK * 1000000);
 						output = (object)output + item.id + ",published,managed_by_android,false,en_US;" + item.title + ";Get " + item.title + ",true," + costNOK;
 						// The newline check uses the item index, so a trailing "restore" item
 						// leaves a line break at the end.

@@ -38,6 +38,11 @@ namespace UnityScript.Lang
         {
             return (int)value;
         }
+
+        public static float parseFloat(string value)
+        {
+            return float.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
+        }
     }
 
     public static class UnityRuntimeServices
