@@ -120,7 +120,7 @@ public class TimeAndDate : MonoBehaviour
     public void setTimer(string jsonData)
     {
         JSONNode N = JSON.Parse(jsonData);
-        string n = "" + (string)N;
+        string n = "" + N?.ToString();
         // A body of 10 characters or fewer is treated as no usable data.
         if (n.Length > 10)
         {

@@ -129,7 +129,8 @@ namespace SimpleJSON
             sb.Append(close);
         }
 
-        // A leaf gives its value, an object or array its JSON text, a missing node null.
+        // A leaf gives its value, an object or array an empty string (ToString gives its JSON text), a missing
+        // node null.
         public static implicit operator string(JSONNode node)
         {
             return node is null ? null : node.Value;
@@ -246,7 +247,7 @@ namespace SimpleJSON
             items[key] = node;
         }
 
-        public override string Value { get { return ToString(); } }
+        public override string Value { get { return string.Empty; } }
 
         internal override void Write(StringBuilder sb)
         {
@@ -273,7 +274,7 @@ namespace SimpleJSON
             list.Add(node);
         }
 
-        public override string Value { get { return ToString(); } }
+        public override string Value { get { return string.Empty; } }
 
         internal override void Write(StringBuilder sb)
         {
