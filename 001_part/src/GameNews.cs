@@ -318,8 +318,8 @@ public class GameNews : MonoBehaviour
 			WWW www = new WWW(url);
 			float wwwAdStartTime = Time.realtimeSinceStartup;
 			float wwwAdTimeoutSec = 300f;
-			// A 300-second timeout leaves the loop without an error, so the else branch below
-			// still runs.
+			// A 300-second timeout leaves the loop unfinished and without an error; it fails like
+			// an error, so no partial image is kept.
 			while (!(www.isDone))
 			{
 				if (string.IsNullOrEmpty(www.error) && Time.realtimeSinceStartup - wwwAdStartTime <= wwwAdTimeoutSec)
@@ -331,7 +331,7 @@ public class GameNews : MonoBehaviour
 					break;
 				}
 			}
-			if (!(string.IsNullOrEmpty(www.error)))
+			if (!(string.IsNullOrEmpty(www.error)) || !(www.isDone))
 			{
 				Debug.Log(RuntimeServices.op_Addition("GameNews Texture www error: ", www.error));
 				loadContentStatus = "failed";

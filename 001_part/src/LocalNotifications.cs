@@ -32,9 +32,7 @@ public class LocalNotifications : MonoBehaviour
 		this.timeLeft = this.timeToExpiredDate();
 		this.timePast = this.timeFromStartDate();
 		num = this.notificationMessage.IndexOf("GAMENAME");
-		// Only a match after index 0 counts, so a message that starts with the placeholder is left
-		// untouched.
-		if (num > 0)
+		if (num >= 0)
 		{
 			GameObject gameObject = GameObject.Find("GameFunctions");
 			if (gameObject != null)

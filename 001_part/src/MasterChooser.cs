@@ -58,7 +58,7 @@ public class MasterChooser : MonoBehaviour
 			index = items.Length - 1;
 			while (index >= 0)
 			{
-				if (chosen[index] == 0)
+				if (chosen[index] == 0 && items[index] != null)
 				{
 					items[index].SetActive(false);
 				}

@@ -18,6 +18,9 @@ public class TakeScreenshot : MonoBehaviour
     {
         int width = myCamera.pixelWidth;
         int height = myCamera.pixelHeight;
+        // The previous capture is released before it is replaced.
+        if (Screenshot != null)
+            Destroy(Screenshot);
         Screenshot = RenderToTexture(myCamera, width, height);
 
         byte[] bytes = Screenshot.EncodeToPNG();

@@ -143,6 +143,11 @@ public class VideoRewardsController : MonoBehaviour
             videoNetwork = network;
         else
             videoNetwork = string.Empty;
+        split = videoNetwork == string.Empty;
+        if (videoNetwork == "UNITY")
+            networkPointer = 0;
+        if (videoNetwork == "CHART")
+            networkPointer = 1;
 
         SIS.DBManager.SetPlayerData("VideoNetwork", new SimpleJSON.JSONData(network));
         SIS.DBManager.Save();
