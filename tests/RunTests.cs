@@ -156,6 +156,17 @@ public class RunTests
 		Game.NoErrors();
 	}
 
+	// A second wall of death is refused and the first stays the one the game finds.
+	[Fact]
+	public void ADuplicateMovingWorldSingletonLeavesTheFirst()
+	{
+		Game.Start();
+		WallOfDeath wall = WallOfDeath.Instance;
+		UnityEngine.Object.Instantiate(wall.gameObject);
+		Game.Run("wait 0.1");
+		Assert.Same(wall, WallOfDeath.Instance);
+	}
+
 	// Each segment starts where the one before ends.
 	private static void Joined()
 	{

@@ -85,9 +85,8 @@ public class MovingWorldSingletonBehaviour<T> : MovingWorldBehaviour where T : M
 			Debug.LogError("Attempted to create duplicate instances of singleton class "+typeof(T).Name+".");
 			gameObject.SetActive(false);
 			Destroy(gameObject);
+			return;
 		}
-		// Runs even for a rejected duplicate, so Instance points at the object being destroyed
-		// until its OnDestroy clears it.
 		Instance = (T)this;
 	}
 
