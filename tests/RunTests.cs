@@ -450,6 +450,7 @@ public class RunTests
 	{
 		Start("Teleport");
 		Game.Until(() => UnityEngine.Object.FindObjectsOfType<TeleportEffect>().Length > 0, 20);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<TeleportEffect>());
 		Assert.Equal(0f, WorldMovement.ForwardSpeed);
 		Transform body = P.transform.GetChild(0);
 		float lift = 0;

@@ -26,6 +26,8 @@ public class TeleportStart : CollidesWithPlayer
     [SerializeField]
     public TeleportEffect TeleportInEffect;
 
+    private bool _teleporting;
+
     /// <summary>
     /// When the player collides with an object that has this script, spawn the new world, move the player towards it and remove the grid.
     /// </summary>
@@ -33,7 +35,12 @@ public class TeleportStart : CollidesWithPlayer
     /// <param name="col">Collision details, unused.</param>
     public override void OnCollisionWithPlayer(PlayerController player, ControllerColliderHit col)
     {
-        StartCoroutine(PerformTeleport());
+        // The player keeps touching the trigger while the out effect plays; only the first touch teleports.
+        if (!_teleporting)
+        {
+            _teleporting = true;
+            StartCoroutine(PerformTeleport());
+        }
     }
 
     /// <summary>
