@@ -167,6 +167,19 @@ public class RunTests
 		Assert.Same(wall, WallOfDeath.Instance);
 	}
 
+	// Popping the inner of two pushed worlds brings back the middle world with its own template.
+	[Fact]
+	public void PoppingANestedWorldRestoresTheMiddleWorldsTemplate()
+	{
+		Start("Plain");
+		Spawner.PushWorld(WorldTemplate.GetWorld(2));
+		Game.Run("wait 0.2");
+		Spawner.PushWorld(WorldTemplate.GetWorld(50));
+		Game.Run("wait 0.2");
+		Spawner.PopWorld();
+		Assert.Equal(2, Spawner.Template.WorldIndex);
+	}
+
 	// Each segment starts where the one before ends.
 	private static void Joined()
 	{

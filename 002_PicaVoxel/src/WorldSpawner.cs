@@ -429,6 +429,8 @@ public class WorldSpawner : SingletonBehavior<WorldSpawner> {
 
         // Starts empty; Update adds segments because LastSegment is null.
         _currentState = new WorldState(_hiddenWorlds.Count + 1, newTemplate);
+        // The spawner's template follows the new world, so a further push saves this one's.
+        Template = newTemplate;
 
         PlayerController.End();
         MovingWorldSingletonBehaviour<PlayerCamera>.Instance.Reset();
