@@ -590,10 +590,21 @@ public class RunTests
 		Assert.Empty(repeats);
 	}
 
-	[Fact]
-	public void SpawnPointsPickByWeightAndCopiesMatch()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void SpawnPointsPickByWeightAndCopiesMatch(bool copyWakesFirst)
 	{
 		Game.Start();
+		if (copyWakesFirst)
+		{
+			// The point with the list wakes after the point that copies it.
+			SpawnPoint[] pair = Scene.Segments["Rocks"].GetComponentsInChildren<SpawnPoint>(true);
+			pair[1]._spawnList = pair[0]._spawnList;
+			pair[1]._copyFrom = null;
+			pair[0]._spawnList = null;
+			pair[0]._copyFrom = pair[1];
+		}
 		List<GameObject> rocks = Enumerable.Range(0, 300).Select(i => UnityEngine.Object.Instantiate(Scene.Segments["Rocks"]).gameObject).ToList();
 		Game.Run("wait 0");
 		Func<GameObject, float, float, string> at = (segment, lane, z) => string.Concat(segment.transform.Cast<Transform>()
@@ -608,6 +619,7 @@ public class RunTests
 		Assert.InRange(own["Coin"], 200, 250);
 		Assert.InRange(own["Rock"], 50, 100);
 		Assert.All(rocks, r => Assert.Equal(at(r, -2, 3), at(r, 2, 3)));
+		Assert.InRange(rocks.Count(r => at(r, -2, 3) == ""), 40, 80);
 	}
 
 	[Fact]

@@ -43,6 +43,11 @@ public class SpawnPoint : MonoBehaviour
     private GameObject _objectToSpawn;
 
     /// <summary>
+    /// Whether the object to spawn has been chosen; the choice may be nothing.
+    /// </summary>
+    private bool _chosen;
+
+    /// <summary>
     /// Hide the renderer of this object and apply a spawn list to its own list.
     /// </summary>
     private void Awake()
@@ -74,7 +79,7 @@ public class SpawnPoint : MonoBehaviour
     {
         get
         {
-            if (_objectToSpawn == null)
+            if (!_chosen)
             {
                 SetObjectToSpawn();
             }
@@ -83,14 +88,20 @@ public class SpawnPoint : MonoBehaviour
         set
         {
             _objectToSpawn = value;
+            _chosen = true;
         }
     }
 
     private void SetObjectToSpawn()
     {
-        if (_objectToSpawn != null)
+        if (_chosen)
         {
             return;
+        }
+        // A copying point may ask before this point's Awake has applied the spawn list.
+        if (_spawnList != null)
+        {
+            _spawnOptions = _spawnList.Options;
         }
 
         // Weights are summed on every call, so entries added at runtime count. Example: chances 1,
@@ -123,6 +134,7 @@ public class SpawnPoint : MonoBehaviour
             break;
         }
         _objectToSpawn = go;
+        _chosen = true;
     }
 
     /// <summary>
