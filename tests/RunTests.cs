@@ -491,6 +491,18 @@ public class RunTests
 		Assert.All(icicles, i => Assert.True(i == null));
 	}
 
+	// A player in the lane beside the icicle grid stays in reach, and the yeti attacks again after its interval.
+	[Fact]
+	public void YetiAttacksAgainAfterItsInterval()
+	{
+		Start("Yeti");
+		Game.Run("swipe right", "wait 0.2", "swipe right", "wait 0.2", "swipe right");
+		Game.Until(() => UnityEngine.Object.FindObjectsOfType<FadingObject>().Length > 0, 20);
+		Game.Run("wait 2.1");
+		Assert.True(PlayerController.Alive);
+		Assert.Equal(50, UnityEngine.Object.FindObjectsOfType<FadingObject>().Length);
+	}
+
 	[Fact]
 	public void WaterDrownsAndSplashes()
 	{

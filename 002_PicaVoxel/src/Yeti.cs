@@ -42,13 +42,11 @@ public class Yeti : Enemy
 		{
 			RotateTowardPlayer();
 		}
-		if (InAttackRange && !hasAttacked)
+		if (InAttackRange && (!hasAttacked || Time.time >= _nextAttack))
 		{
 			hasAttacked = true;
 			Attack();
-			// _nextAttack adds itself instead of _timeBetweenAttacks; hasAttacked already means
-			// only one attack ever happens.
-			_nextAttack = Time.time + _nextAttack;
+			_nextAttack = Time.time + _timeBetweenAttacks;
 		}
     }
 
