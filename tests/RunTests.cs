@@ -503,6 +503,17 @@ public class RunTests
 		Assert.Equal(50, UnityEngine.Object.FindObjectsOfType<FadingObject>().Length);
 	}
 
+	// A snowball thrown from high above the player still comes down on it.
+	[Fact]
+	public void BallisticShotFromAboveHitsThePlayer()
+	{
+		Start("Plain");
+		BallisticProjectile shot = Scene.Prefabs.transform.Find("Snowballed").GetComponent<BallisticProjectile>();
+		UnityEngine.Object.Instantiate(shot, P.transform.position + new Vector3(0, 100, 100), Quaternion.identity).transform.parent = Segments()[0].transform;
+		Game.Until(() => !PlayerController.Alive, 5);
+		Assert.Equal("Warning: Killed: Snowballed", EngineHost.Log.First(l => l.Contains("Killed:")));
+	}
+
 	[Fact]
 	public void WaterDrownsAndSplashes()
 	{

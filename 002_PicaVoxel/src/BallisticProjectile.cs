@@ -75,6 +75,8 @@ public class BallisticProjectile : Projectile
 		// during the flight.
 		Vector3 target = _aimAtPlayer ? playerPosition + WorldMovement.ForwardSpeed * flightTime * Vector3.forward : playerPosition;
 		Vector3 offset = target - position;
+		// The rise and fall times already bring the shot to the target's height.
+		offset.y = 0;
 		// Horizontal part covers the offset in flightTime; the upward part is g*t so the shot
 		// peaks after exactly the rise time.
 		Velocity = offset / flightTime + Vector3.up * gravity * time;
