@@ -114,6 +114,7 @@ public class MenuTests
 		}
 		Assert.Equal((int)(track[k] + 2), end);
 		Assert.Equal(Game.Label("Lucky Carousel/Label-Name"), Game.Get<LuckyCarousel>("Lucky Carousel").SelectedCharacter.Name);
+		Assert.InRange(Game.Get<LuckyCarousel>("Lucky Carousel").SelectedCharacter.transform.position.x - holder.parent.position.x, -0.1f, 0.1f);
 		Assert.False(Game.Active("Carousel/Buttons/Button-Share"));
 		Assert.Equal(0, CoinHandler.coins);
 	}

@@ -120,9 +120,9 @@ public class LuckyCarousel : GuiBehaviour<LuckyCarousel> {
 		_characters.Add(instance);
 		instance.transform.parent = _characterHolder.transform;
 		instance.transform.localScale = RegularScale * Vector3.one;
-		// Models line up along negative local X, one Spacing apart, so scrolling the holder along
-		// positive X brings index pos to the marker.
-		instance.transform.localPosition = new Vector3(-pos * Spacing, 0, 5);
+		// Models line up along positive local X, one Spacing apart, so scrolling the holder along
+		// negative X brings index pos to the marker.
+		instance.transform.localPosition = new Vector3(pos * Spacing, 0, 5);
 		instance.transform.localRotation = Quaternion.LookRotation(LookDirection);
 		if(instance.unlocked) {
 			instance.transform.GetChild(0).GetComponent<Renderer>().material = unlockedMaterial;
@@ -298,7 +298,7 @@ public class LuckyCarousel : GuiBehaviour<LuckyCarousel> {
 			_characters[indeks] = models[i];
 			// Moves the model to match its new slot, so CharacterIndex keeps addressing the model
 			// that is shown there.
-			_characters[indeks].transform.localPosition = new Vector3(-indeks * Spacing, 0, 5);
+			_characters[indeks].transform.localPosition = new Vector3(indeks * Spacing, 0, 5);
 			hit[indeks] = 1;
 		}
 		// Set last, so Update only runs after the shuffle and the position reset are complete.
