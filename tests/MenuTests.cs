@@ -127,6 +127,7 @@ public class MenuTests
 		Assert.False(Game.Active("Panel-Coins"));
 		Assert.Equal(12, Slot("Character Selection"));
 		Assert.Equal("Yeti", Game.Label("Character Selection/Label-Name"));
+		Assert.Equal(Scene.Find("Character Selection").transform.position.x, Scene.Find("Character Selection/Character Holder/Yeti(Clone)").transform.position.x, 2);
 		Assert.Equal("1.99", Game.Label("Character Selection/Label-Price"));
 		Assert.True(Game.Active("Character Selection/Button-Buy"));
 		Assert.Equal("4/18", Game.Label("Character Selection/Label-Info"));

@@ -85,7 +85,7 @@ public class CharacterSelect : GuiBehaviour<CharacterSelect>
 
     /// <summary>
     /// Right gives -1, so the holder moves left as the carousel position grows; models sit at x =
-    /// -i * Spacing, so position i * Spacing brings model i to the holder origin.
+    /// -i * Spacing * DirectionFactor, so position i * Spacing brings model i to the centre.
     /// </summary>
     private float DirectionFactor { get { return Direction == SwipeDirection.Right ? -1: 1; } }
     
@@ -121,9 +121,9 @@ public class CharacterSelect : GuiBehaviour<CharacterSelect>
             _characters.Add(playerModel);
             playerModel.transform.parent = _characterHolder.transform;
             playerModel.transform.localScale = RegularScale * Vector3.one;
-            // z of -1 puts the models in front of the holder; each sits one Spacing further left
-            // than the previous.
-            playerModel.transform.localPosition = new Vector3(-i * Spacing, 0f, -1);
+            // z of -1 puts the models in front of the holder; each sits one Spacing further than
+            // the previous, on the side the holder moves away from.
+            playerModel.transform.localPosition = new Vector3(-i * Spacing * DirectionFactor, 0f, -1);
             playerModel.transform.localRotation = Quaternion.LookRotation(LookDirection);
 
             // Moved into the NGUI layer so the GUI camera renders the models.
