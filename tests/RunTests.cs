@@ -514,6 +514,23 @@ public class RunTests
 		Assert.Equal("Warning: Killed: Snowballed", EngineHost.Log.First(l => l.Contains("Killed:")));
 	}
 
+	// A snowball shakes the camera once when it lands, not on every step that it rests on the ground.
+	[Fact]
+	public void ALandedSnowballShakesTheCameraOnce()
+	{
+		Game.Start();
+		Game.Run("wait 1");
+		Scene.Segments["Snowball"].GetComponentsInChildren<Snowball>(true)[0].ShakeScreen = 4;
+		Game.OneSegmentWorld("Snowball");
+		HashSet<iTween> shakes = new HashSet<iTween>();
+		for (int i = 0; i < 30; i++)
+		{
+			Game.Run("wait 0");
+			shakes.UnionWith(PlayerCamera.Instance.gameObject.GetComponents<iTween>());
+		}
+		Assert.InRange(shakes.Count, 1, UnityEngine.Object.FindObjectsOfType<Snowball>().Length);
+	}
+
 	[Fact]
 	public void WaterDrownsAndSplashes()
 	{

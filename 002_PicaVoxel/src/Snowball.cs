@@ -96,18 +96,18 @@ public class Snowball : MonoBehaviour
                 {
                     TriggerVoxelEffect(voxelStructure, col.contacts[i].point);
                 }
-                if (ShakeScreen > 0.0f)
+                if (ShakeScreen > 0.0f && !hitGroundSoundDone)
                 {
-                    // Through OnCollisionStay this runs on every frame of contact, so the shake
-                    // repeats while the ball rests on ground.
+                    // Only on landing, like the thud: OnCollisionStay repeats this on every frame
+                    // of contact while the ball rests on ground.
                     iTween.ShakePosition(PlayerCamera.Instance.gameObject, Vector3.one * ShakeScreen, 0.5f);
                 }
 
                 if (ThudSound != null && !hitGroundSoundDone)
                 {
                     ThudSound.PlayAtCamera();
-                    hitGroundSoundDone = true;
                 }
+                hitGroundSoundDone = true;
 			}
 		}
     }
