@@ -531,6 +531,21 @@ public class RunTests
 		Assert.InRange(shakes.Count, 1, UnityEngine.Object.FindObjectsOfType<Snowball>().Length);
 	}
 
+	// With randomness 1 a shooter waits from no time to twice its interval (here 2 s) before its next shot.
+	[Fact]
+	public void ShooterRandomnessSpreadsTheWaitAroundTheInterval()
+	{
+		Start("Plain");
+		Shooter ent = Scene.Segments["AngryEnt"].GetComponentsInChildren<Shooter>(true)[0];
+		typeof(Shooter).GetField("_randomness", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ent, 1f);
+		List<Shooter> ents = Enumerable.Range(0, 40).Select(i => UnityEngine.Object.Instantiate(ent, P.transform.position + Vector3.forward * 100, Quaternion.identity)).ToList();
+		Game.Run("wait 0");
+		FieldInfo next = typeof(Shooter).GetField("_nextShotTime", BindingFlags.NonPublic | BindingFlags.Instance);
+		float[] waits = ents.Select(e => (float)next.GetValue(e) - Time.time).ToArray();
+		Assert.InRange(waits.Min(), 0f, 1f);
+		Assert.InRange(waits.Max(), 3f, 4f);
+	}
+
 	[Fact]
 	public void WaterDrownsAndSplashes()
 	{

@@ -86,8 +86,8 @@ public class Shooter : Enemy
     protected virtual void Attack()
     {
 		// With _randomness 0 the interval is exactly _timeBetweenShots; otherwise
-		// (_timeBetweenShots - [0..2]) * _randomness is added, e.g. 1 + (1 - 1.5) * 0.5 = 0.75 s.
-		_nextShotTime = Time.time + _timeBetweenShots + (_timeBetweenShots - Random.value * 2.0f) * _randomness;
+		// _timeBetweenShots * (1 - [0..2]) * _randomness is added, e.g. 1 + 1 * (1 - 1.5) * 0.5 = 0.75 s.
+		_nextShotTime = Time.time + _timeBetweenShots + _timeBetweenShots * (1.0f - Random.value * 2.0f) * _randomness;
 		Quaternion rotation = transform.rotation;
 		LinearProjectile linearProjectile = _projectile as LinearProjectile;
 		if (linearProjectile != null)
