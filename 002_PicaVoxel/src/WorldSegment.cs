@@ -18,11 +18,11 @@ public class WorldSegment : MonoBehaviour {
 			Bounds totalBounds = new Bounds();
 			for ( int n = 0; n < obj.transform.childCount; n++ ) {
 				Bounds childBounds = GetBounds(obj.transform.GetChild(n).gameObject);
-				// The first child's bounds are always taken, even if empty; later empty children
+				// Each child's bounds are taken until one is not empty; after that empty children
 				// are skipped so a zero-size box does not pull the total toward its center.
 				if ( setInitialBounds ) {
 					totalBounds = childBounds;
-					setInitialBounds = false;
+					setInitialBounds = childBounds.extents.sqrMagnitude == 0;
 				}
 				else {
 					if ( childBounds.extents.sqrMagnitude > 0 ) {
