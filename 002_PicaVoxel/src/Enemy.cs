@@ -32,6 +32,10 @@ public abstract class Enemy : CollidesWithPlayer
 
 	protected Vector3 DirectionToPlayersProjectedPosition(float speed)
 	{
+		if (!PlayerController.IsInstantiated)
+		{
+			return new Vector3(0.0f / 0.0f, 0, 0.0f / 0.0f);
+		}
 		Vector3 towardPlayer = PlayerController.Instance.transform.position - transform.position;
 		// Projectile speed is scaled by 1.5 when the player has a lower z than this enemy.
 		if(towardPlayer.z < 0)
@@ -39,10 +43,6 @@ public abstract class Enemy : CollidesWithPlayer
 			speed = speed * 1.5f;
 		}
 
-		if (!PlayerController.IsInstantiated)
-		{
-			return new Vector3(0.0f / 0.0f, 0, 0.0f / 0.0f);
-		}
 		float distance = DirectionToPlayer.magnitude;
 		float tempF = Mathf.Abs(DirectionToPlayer.x);
 
