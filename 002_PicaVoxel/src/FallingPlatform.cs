@@ -78,7 +78,7 @@ public class FallingPlatform : CollidesWithPlayer {
 		// Only a box collider is kept, because the generated collider below is always a box.
 		if (GetComponent<Collider>() != null && !(GetComponent<Collider>() is BoxCollider)) {
 			Debug.LogError ("non-box collider on falling platform: "+name);
-			Destroy (GetComponent<Collider>());
+			DestroyImmediate (GetComponent<Collider>());
 		}
 
 		if (GetComponent<Collider>() == null) {
