@@ -345,9 +345,9 @@ public class CharacterSelect : GuiBehaviour<CharacterSelect>
 
     protected override void OnWhileSwiping(Gesture gesture)
     {
-        // Averages the new swipe velocity with the current speed to smooth jitter, then applies
-        // the direction sign.
-        _speed = (gesture.velocity.x  * Power + _speed )/2 * DirectionFactor;
+        // Averages the new swipe velocity, with the direction sign applied, with the current speed
+        // to smooth jitter.
+        _speed = (gesture.velocity.x  * Power * DirectionFactor + _speed )/2;
 
         // Clamps the magnitude to MaxSpeed while keeping the sign.
         if (Mathf.Abs(_speed) > MaxSpeed)
