@@ -89,7 +89,7 @@ public class Snowball : MonoBehaviour
                 if (Vector3.Dot(col.contacts[i].normal, Mathf.Sign(GetComponent<Rigidbody>().velocity.x) * Vector3.left) > 0.5f)
                 {
 					Destroy(gameObject);
-					continue;
+					return;
                 }
 				VoxelStructure voxelStructure = col.gameObject.GetComponent<VoxelStructure>();
                 if (voxelStructure != null)
