@@ -189,7 +189,7 @@ public class GaveOverActions : MonoBehaviour
 			{				
 				r = Random.Range(0,100);
 				
-				if((!Advertisement.isSupported || !Advertisement.isReady("rewardedVideoZone")) && !Chartboost.hasCachedRewardedVideo("None"))
+				if(!videoGO.GetComponent<VideoRewardsController>().isAnyVideoCachedNow())
 					action = "novideo";
 				
 				if(r <= 30)
