@@ -432,6 +432,13 @@ public class MenuTests
 		Game.Run("press Settings showSettings", "press Settings buttonReminders", "press Settings buttonReminders");
 		Assert.Empty(pending);
 		Assert.False(new[] { 0, 1, 2 }.Any(i => PlayerPrefs.HasKey("NotifyMe" + i)));
+		// Each gift claimed with reminders on schedules them again; turning reminders off cancels them all.
+		Game.Run("press Settings buttonReminders");
+		Game.Send("Notifications", "timeInSeconds", 180);
+		Game.Send("Notifications", "timeInSeconds", 360);
+		Assert.Equal(new long[] { 86400, 259200, 604800, 360 }, pending.Select(n => n.secondsFromNow));
+		Game.Run("press Settings buttonReminders");
+		Assert.Empty(pending);
 	}
 
 	// ---- Game news through the replacement server ----

@@ -94,6 +94,8 @@ public class LocalNotifications : MonoBehaviour
 	public virtual void timeInSeconds(int sec)
 	{
 		this.secondsLeft = sec;
+		// The notifications scheduled before are cancelled first, so their ids are not lost.
+		this.deleteNotifications();
 		this.setNotification();
 	}
 
