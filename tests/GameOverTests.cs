@@ -127,6 +127,23 @@ public class GameOverTests
 		}
 	}
 
+	[Fact]
+	public void GiftClaimedOfflineIsNotDueAgainWhenOnlineTimeComes()
+	{
+		string path = Game.Start();
+		DieOn("Spikes");
+		PressGift();
+		using (new ReplacementServer())
+		{
+			Game.Start(dataPath: path);
+			TimeAndDate clock = Game.Get<TimeAndDate>("TimeAndDate");
+			Game.UntilAnswered(() => clock.onlineTimeOk);
+			DieOn("Spikes");
+			Assert.False(Game.Active("Gift Row"));
+			Assert.InRange(Game.Get<GaveOverActions>("Actions").getSecsToNextGift(), 1, 180);
+		}
+	}
+
 	[Theory]
 	[InlineData(1, 360, 80, 102)]
 	[InlineData(2, 1800, 80, 102)]

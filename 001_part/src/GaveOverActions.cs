@@ -414,8 +414,9 @@ public class GaveOverActions : MonoBehaviour
 	
 	/// <summary>
 	/// Records the offset from online time to device time once, the first time online time is
-	/// known. It also restores the goals saved earlier, and rebuilds the online goal from the
-	/// device goal plus the offset when none was saved.
+	/// known, and then rebuilds the online goal from the device goal plus the offset. It also
+	/// restores the goals saved earlier, and rebuilds the online goal the same way when none was
+	/// saved.
 	/// </summary>
 	public virtual void  checkTimerGoal ()
 	{
@@ -425,6 +426,8 @@ public class GaveOverActions : MonoBehaviour
 			diffTime = timeAndDate.GetComponent<TimeAndDate>().secsFromStartDate - timeAndDate.GetComponent<TimeAndDate>().deviceSecsFromStartDate;
 			
 			SIS.DBManager.SetPlayerData("diffOnlineLocalTime", new SimpleJSON.JSONData(diffTime));
+			// A goal set before the offset was known follows the device clock alone.
+			nextTimerGoal = diffTime + SIS.DBManager.GetPlayerData("nextTimerGoalDevice").AsInt;
 		}	
 		
 		if(nextTimerGoalDevice == 0)
