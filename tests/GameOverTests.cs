@@ -144,6 +144,23 @@ public class GameOverTests
 		}
 	}
 
+	// A focus without a pause before it, such as the return from the notification shade, adds nothing.
+	[Fact]
+	public void AnAbsenceCountsOnceOnTheGiftClock()
+	{
+		Game.Start();
+		TimeAndDate clock = Game.Get<TimeAndDate>("TimeAndDate");
+		float paused = clock.timer;
+		Game.Run("pause");
+		Thread.Sleep(500);
+		Game.Run("focus");
+		float resumed = clock.timer;
+		Assert.InRange(resumed - paused, 0.5f, 1.5f);
+		Thread.Sleep(500);
+		Game.Run("focus");
+		Assert.InRange(clock.timer - resumed, 0f, 0.1f);
+	}
+
 	[Theory]
 	[InlineData(1, 360, 80, 102)]
 	[InlineData(2, 1800, 80, 102)]

@@ -43,11 +43,12 @@ public class TimeAndDate : MonoBehaviour
     }
     public void OnApplicationFocus(bool focus)
     {
-        // pauseTime stays 0 until the first pause, so the first focus event after launch is
-        // ignored.
+        // pauseTime is 0 until a pause and again once its absence is counted, so a focus event
+        // without a pause before it, such as the first one after launch, is ignored.
         if (focus && pauseTime > 0)
         {
             float dif = Time.realtimeSinceStartup - pauseTime;
+            pauseTime = 0;
             // Short absences are added to the timer. After 15 minutes (900 s) the counters are
             // reset and both clocks are read again.
             if (dif < 15 * 60) //15 min
