@@ -133,8 +133,7 @@ public class SpawnPoint : MonoBehaviour
             }
             break;
         }
-        _objectToSpawn = go;
-        _chosen = true;
+        ObjectToSpawn = go;
     }
 
     /// <summary>
