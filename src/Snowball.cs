@@ -51,23 +51,23 @@ public class Snowball : MonoBehaviour
         {
             return;
         }
-        float playerVelocity = GetComponent<Rigidbody>().velocity.x;
+        float velocityX = GetComponent<Rigidbody>().velocity.x;
         // Velocity change that holds horizontal speed at _speed while keeping the current
         // direction sign.
-        float impulse = _speed - Mathf.Abs(playerVelocity);
-        GetComponent<Rigidbody>().AddForce(impulse * Vector3.right * Mathf.Sign(playerVelocity), ForceMode.VelocityChange);
+        float impulse = _speed - Mathf.Abs(velocityX);
+        GetComponent<Rigidbody>().AddForce(impulse * Vector3.right * Mathf.Sign(velocityX), ForceMode.VelocityChange);
         SphereCollider sphereCollider = GetComponent<Collider>() as SphereCollider;
         // Visual spin from speed and radius; it spins the transform instead of applying torque, so
         // physics rotation is not involved.
-        float rotateAmount = _speed / sphereCollider.radius / 2.0f * Time.fixedDeltaTime * 180.0f * Mathf.Sign(playerVelocity);
+        float rotateAmount = _speed / sphereCollider.radius / 2.0f * Time.fixedDeltaTime * 180.0f * Mathf.Sign(velocityX);
         transform.Rotate(Vector3.back, rotateAmount);
 
 		if (!WorldSpawner.movingWorld)
 		{
-			Vector3 playerPosition = PlayerController.Instance.gameObject.GetComponent<Collider>().ClosestPointOnBounds(transform.position);
+			Vector3 closestPlayerPoint = PlayerController.Instance.gameObject.GetComponent<Collider>().ClosestPointOnBounds(transform.position);
 			// Kill check by distance to the player's bounds, not by collision, so a touch closer
 			// than the radius is enough.
-			if (Vector3.Distance(playerPosition, transform.position) < sphereCollider.radius)
+			if (Vector3.Distance(closestPlayerPoint, transform.position) < sphereCollider.radius)
 			{
                 PlayerController.Instance.Kill(PlayerController.DeathTypes.FlattenedVertical, gameObject);
                 if (KillSound != null)
@@ -123,17 +123,17 @@ public class Snowball : MonoBehaviour
 		{
 			return;
 		}
-		Vector3i value = voxelPosition.Value;
-		int terrainHeight = structure.TerrainHeightAt(value.x, value.z);
+		Vector3i hitVoxel = voxelPosition.Value;
+		int terrainHeight = structure.TerrainHeightAt(hitVoxel.x, hitVoxel.z);
 		if (terrainHeight < 0)
 		{
 			return;
 		}
-		if (structure.GetVoxel(value) == 0)
+		if (structure.GetVoxel(hitVoxel) == 0)
 		{
-			value.y--;
+			hitVoxel.y--;
 		}
-		VoxelTemplate voxelTemplate = structure.GetVoxelTemplate(value);
+		VoxelTemplate voxelTemplate = structure.GetVoxelTemplate(hitVoxel);
 		if (voxelTemplate != null)
 		{
 			if (voxelTemplate.Splash != null)
