@@ -88,8 +88,8 @@ public class TeleportEffect : FadingObject
         transform.parent = PlayerController.Instance.transform;
         transform.localPosition = Vector3.zero;
         // The lift before this frame
-        float curVel = Reverse ? 1 - _time / _maxTime : _time / _maxTime;
-        Vector3 curLift = LiftHeight * curVel * Vector3.up;
+        float curFraction = Reverse ? 1 - _time / _maxTime : _time / _maxTime;
+        Vector3 curLift = LiftHeight * curFraction * Vector3.up;
 
         // Move the particle running time, limited so it doesn't exceed the end time
         _time += Time.deltaTime;
@@ -99,8 +99,8 @@ public class TeleportEffect : FadingObject
             _time = _maxTime;
         }
         // Calculate teleport movement
-        float val = Reverse ? 1 - _time / _maxTime : _time / _maxTime;
-        Vector3 particleLift = LiftHeight * val * Vector3.up;
+        float newFraction = Reverse ? 1 - _time / _maxTime : _time / _maxTime;
+        Vector3 newLift = LiftHeight * newFraction * Vector3.up;
         
 
         // Spawn the particles, position them and move them towards the center
@@ -118,12 +118,12 @@ public class TeleportEffect : FadingObject
                     continue;
                 }
                 Quaternion rot = Quaternion.LookRotation(source);
-                FallingObject go = Instantiate(Particle, Vector3.zero, rot) as FallingObject;
-                go.SetSpeed(Random.Range(MinParticleSpeed, MaxParticleSpeed));
-                go.transform.parent = transform;
+                FallingObject particle = Instantiate(Particle, Vector3.zero, rot) as FallingObject;
+                particle.SetSpeed(Random.Range(MinParticleSpeed, MaxParticleSpeed));
+                particle.transform.parent = transform;
                 // Particles start at the lift from before this frame, so they are emitted where
                 // the body was.
-                go.transform.localPosition = curLift;
+                particle.transform.localPosition = curLift;
             }
         }
         // Now particles and player move along
@@ -131,7 +131,7 @@ public class TeleportEffect : FadingObject
         {
             // Only the change in lift this frame is applied, so the body ends exactly LiftHeight
             // above (forward) or back at rest (reverse).
-            playerBody.GetChild(i).localPosition += particleLift - curLift;
+            playerBody.GetChild(i).localPosition += newLift - curLift;
         }
         // Let the fader run
         base.Update();
