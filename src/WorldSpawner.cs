@@ -350,10 +350,10 @@ public class WorldSpawner : SingletonBehavior<WorldSpawner> {
             } else {
                 // Root-to-end offset on the placed piece, plus start-to-root offset on the prefab,
                 // puts the new start exactly on the old end.
-                Vector3 postA = end[0].transform.position - LastSegment.transform.position;
-                Vector3 postB = segment.transform.position - start[0].transform.position;
+                Vector3 rootToEnd = end[0].transform.position - LastSegment.transform.position;
+                Vector3 startToRoot = segment.transform.position - start[0].transform.position;
 
-                position = LastSegment.transform.position + postA + postB;
+                position = LastSegment.transform.position + rootToEnd + startToRoot;
             }
         }
 
