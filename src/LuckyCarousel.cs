@@ -196,7 +196,7 @@ public class LuckyCarousel : GuiBehaviour<LuckyCarousel> {
                 } else {
                     // Captured before the loop below marks the winner unlocked, so the player is
                     // only switched when the winning character was previously locked.
-                    var sele = SelectedCharacter.unlocked;
+                    var wasUnlocked = SelectedCharacter.unlocked;
                     for (int i = 0; i < _characters.Count; i++) {
                         // Matches by name, so every preview sharing the winner's name is unlocked
                         // at once.
@@ -207,7 +207,7 @@ public class LuckyCarousel : GuiBehaviour<LuckyCarousel> {
                     }
                     
                     GameObject.Find("CarouselControl").SendMessage("resultCarousel", SelectedCharacter.Name);
-                    if(!sele) {
+                    if(!wasUnlocked) {
                         var ix1 = CharacterIndex;
                         var ix2 = CharacterIndex;
                         // The preview index does not map onto CharacterList because secret entries
