@@ -63,10 +63,9 @@ public static class Extensions
 	{
 		if (clip != null)
 		{
-			string clipName = clip.name;
 			// Sound is played by clip name, so the AudioController must know an entry with that
 			// exact name.
-			AudioController.Play(clipName);
+			AudioController.Play(clip.name);
 		}
 	}
 }
