@@ -60,26 +60,26 @@ public class BallisticProjectile : Projectile
     {
 		base.Awake();
 		float gravity = _gravity;
-        Vector3 playerPosition = _aimAtPlayer ? PlayerController.Instance.transform.position : transform.position + transform.forward * _maxRange;
+        Vector3 aimPoint = _aimAtPlayer ? PlayerController.Instance.transform.position : transform.position + transform.forward * _maxRange;
         Vector3 position = transform.position;
 		// Rise time to the apex of _curveHeight under constant _gravity, from h = g*t*t/2; with
 		// the defaults 100 and 100 this is sqrt(2) s.
-		float time = Mathf.Sqrt(2f * _curveHeight / gravity);
+		float riseTime = Mathf.Sqrt(2f * _curveHeight / gravity);
 		// Fall time from the apex down to the target's height; if the target sits above the apex
 		// the root is of a negative number and gives NaN.
-		float fallTime = Mathf.Sqrt(2f * (_curveHeight - playerPosition.y + position.y) / gravity);
+		float fallTime = Mathf.Sqrt(2f * (_curveHeight - aimPoint.y + position.y) / gravity);
 		// A NaN fall time is replaced by the rise time, treating the target as level with the
 		// launch point.
-		float flightTime = time + (float.IsNaN(fallTime) ? time : fallTime);
+		float flightTime = riseTime + (float.IsNaN(fallTime) ? riseTime : fallTime);
 		// When aiming at the player, the target is led along +Z by the distance the world moves
 		// during the flight.
-		Vector3 target = _aimAtPlayer ? playerPosition + WorldMovement.ForwardSpeed * flightTime * Vector3.forward : playerPosition;
+		Vector3 target = _aimAtPlayer ? aimPoint + WorldMovement.ForwardSpeed * flightTime * Vector3.forward : aimPoint;
 		Vector3 offset = target - position;
 		// The rise and fall times already bring the shot to the target's height.
 		offset.y = 0;
 		// Horizontal part covers the offset in flightTime; the upward part is g*t so the shot
 		// peaks after exactly the rise time.
-		Velocity = offset / flightTime + Vector3.up * gravity * time;
+		Velocity = offset / flightTime + Vector3.up * gravity * riseTime;
         GetComponent<Rigidbody>().AddForce(Velocity, ForceMode.VelocityChange);
 		// Built-in gravity is off because FixedUpdate applies _gravity itself, keeping flight
 		// consistent with the times computed above.
