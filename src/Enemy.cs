@@ -44,22 +44,22 @@ public abstract class Enemy : CollidesWithPlayer
 		}
 
 		float distance = DirectionToPlayer.magnitude;
-		float tempF = Mathf.Abs(DirectionToPlayer.x);
+		float lateralDistance = Mathf.Abs(DirectionToPlayer.x);
 
-		// tempH is |z| / distance; the angles then follow from the law of sines. Example: offset
-		// (3, 0, 4), ForwardSpeed 10, speed 20 give tempH 0.8, tempD 0.4, arrowDistance about
+		// sinB is |z| / distance; the angles then follow from the law of sines. Example: offset
+		// (3, 0, 4), ForwardSpeed 10, speed 20 give sinB 0.8, sinA 0.4, arrowDistance about
 		// 3.08, travelTime about 0.154, so the aim leads by about 1.54 along z.
-		float tempH = Mathf.Sqrt(1 - (tempF / distance) * (tempF / distance));
-		float tempD = tempH * WorldMovement.ForwardSpeed / speed;
+		float sinB = Mathf.Sqrt(1 - (lateralDistance / distance) * (lateralDistance / distance));
+		float sinA = sinB * WorldMovement.ForwardSpeed / speed;
 		// Asin is undefined outside [-1, 1], meaning no intercept exists.
-		if (tempD > 1 || tempD < -1)
+		if (sinA > 1 || sinA < -1)
 		{
 			return new Vector3(0.0f / 0.0f, 0, 0.0f / 0.0f);
 		}
-		float angleA = Mathf.Asin(tempD);
-		float angleB = Mathf.Asin(tempH);
-		float angleC = Mathf.Sin(angleB + angleA);
-		float arrowDistance = tempF / angleC;
+		float angleA = Mathf.Asin(sinA);
+		float angleB = Mathf.Asin(sinB);
+		float sinC = Mathf.Sin(angleB + angleA);
+		float arrowDistance = lateralDistance / sinC;
 		float travelTime = arrowDistance / speed;
 		return DirectionToPlayer + (WorldMovement.ForwardSpeed * travelTime * Vector3.forward); // Also the direction to the future position of the player.
 
