@@ -221,11 +221,11 @@ public class FallingPlatform : CollidesWithPlayer {
 			return;
 		}
 	
-		var pValue = structure.WorldToVoxel(transform.position);
-		if (!pValue.HasValue) {
+		var voxelPosition = structure.WorldToVoxel(transform.position);
+		if (!voxelPosition.HasValue) {
 			return;
 		}
-		var position = pValue.Value;
+		var position = voxelPosition.Value;
 		position.y = structure.TerrainHeightAt(position.x, position.z);
 		// A negative height means no terrain at that voxel column, so no splash is made.
 		if (position.y < 0) {

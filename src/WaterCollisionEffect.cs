@@ -41,19 +41,19 @@ public class WaterCollisionEffect : MonoBehaviour
 		{
 			return;
 		}
-		Vector3i value = voxelPosition.Value;
-		int terrainHeight = structure.TerrainHeightAt(value.x, value.z);
+		Vector3i voxel = voxelPosition.Value;
+		int terrainHeight = structure.TerrainHeightAt(voxel.x, voxel.z);
 		if (terrainHeight < 0)
 		{
 			return;
 		}
 		// An empty voxel at the contact point means the hit lies just above the surface, so the
 		// block below is read.
-		if (structure.GetVoxel(value) == 0)
+		if (structure.GetVoxel(voxel) == 0)
 		{
-			value.y--;
+			voxel.y--;
 		}
-		VoxelTemplate voxelTemplate = structure.GetVoxelTemplate(value);
+		VoxelTemplate voxelTemplate = structure.GetVoxelTemplate(voxel);
 		if (voxelTemplate != null)
 		{
 			if (voxelTemplate.Splash != null)
