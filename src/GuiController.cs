@@ -283,15 +283,15 @@ public class GuiController : GuiBehaviour<GuiController>
 
         yield return new WaitForSeconds(waitTime);
 
-        ScreenshotLogo sl = SingletonBehavior<ScreenshotLogo>.Instance;
+        ScreenshotLogo logo = SingletonBehavior<ScreenshotLogo>.Instance;
 
         // The logo is hidden for the plain shot and shown for the second, giving one image without
         // and one with it; only the logo version is saved to disk.
-        sl.gameObject.SetActive(false);
+        logo.gameObject.SetActive(false);
         
         SingletonBehavior<ScreenshotManager>.Instance.Screenshot = RenderToTexture(PostmortemCamera, width, height);
         
-        sl.gameObject.SetActive(true);
+        logo.gameObject.SetActive(true);
 
         SingletonBehavior<ScreenshotManager>.Instance.ScreenshotWithLogo = RenderToTexture(PostmortemCamera, width, height);
                 
