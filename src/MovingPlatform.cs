@@ -79,30 +79,30 @@ public class MovingPlatform : MonoBehaviour
         }
 
         // Destroy all colliders on gameobject
-        Collider[] cs = gameObject.GetComponents<Collider>();
-        for(int i = 0; i < cs.Length; i++)
+        Collider[] colliders = gameObject.GetComponents<Collider>();
+        for(int i = 0; i < colliders.Length; i++)
         {
-            Destroy(cs[i]);
+            Destroy(colliders[i]);
         }
 
         // The box is rebuilt from the bounds that RemoveSubColliders returns, so its center is
         // converted from world space to an offset from this transform.
-        Bounds b = FallingPlatform.RemoveSubColliders(gameObject);
+        Bounds bounds = FallingPlatform.RemoveSubColliders(gameObject);
         
-        BoxCollider boxCollider1 = gameObject.AddComponent<BoxCollider>();
-        boxCollider1.center = b.center - transform.position;
-        boxCollider1.size = b.size;
+        BoxCollider solidCollider = gameObject.AddComponent<BoxCollider>();
+        solidCollider.center = bounds.center - transform.position;
+        solidCollider.size = bounds.size;
         
         // This moves the transform onto the box center and shifts the children back, so the
         // visible mesh stays put while the pivot sits at the collider's center.
-        CenterOnChildren(boxCollider1);
+        CenterOnChildren(solidCollider);
         
         // The trigger is one unit larger on each axis and raised two units, so it registers a
         // player standing on top, which sets _playerOnPlatform in OnTriggerEnter.
-        BoxCollider boxCollider2 = gameObject.AddComponent<BoxCollider>();
-        boxCollider2.size = boxCollider1.size + Vector3.one;
-        boxCollider2.center = boxCollider1.center + Vector3.up * 2f;
-        boxCollider2.isTrigger = true;
+        BoxCollider triggerCollider = gameObject.AddComponent<BoxCollider>();
+        triggerCollider.size = solidCollider.size + Vector3.one;
+        triggerCollider.center = solidCollider.center + Vector3.up * 2f;
+        triggerCollider.isTrigger = true;
         
         // Called to set the rigidbody on the object kinematic on runtime
         GetComponent<Rigidbody>().isKinematic = true;	
