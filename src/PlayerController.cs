@@ -78,12 +78,8 @@ public class PlayerController : MovingWorldSingletonBehaviour<PlayerController>
 
             // Structures are scanned in order, and the first one with a drawn, non-center-face
             // voxel under the feet wins.
-            System.Collections.Generic.List<VoxelStructure>.Enumerator structures = WorldSpawner.Structures.GetEnumerator();
-
-            while (structures.MoveNext())
+            foreach (var structure in WorldSpawner.Structures)
             {
-                var structure = structures.Current;
-
                 // Look for the structure that contains the player in it's x and z position.
                 // Prevents having to look for the VoxelTemplate in structures that don't actually contain the player.
                 if (!structure.ContainsXZ(transform.position))
@@ -145,9 +141,9 @@ public class PlayerController : MovingWorldSingletonBehaviour<PlayerController>
     //called by external objects that want to collide with player / do more with player than simple kill
     void OnControllerColliderHit(ControllerColliderHit col)
     {
-        CollidesWithPlayer colC = col.gameObject.GetComponent<CollidesWithPlayer>();
-        if(colC != null) {
-            colC.OnCollisionWithPlayer(this, col);
+        CollidesWithPlayer collidable = col.gameObject.GetComponent<CollidesWithPlayer>();
+        if(collidable != null) {
+            collidable.OnCollisionWithPlayer(this, col);
         }
     }
 
@@ -160,10 +156,10 @@ public class PlayerController : MovingWorldSingletonBehaviour<PlayerController>
         {
             return;
         }
-        CollidesWithPlayer colC = col.gameObject.GetComponent<CollidesWithPlayer>();
-        if (colC != null)
+        CollidesWithPlayer collidable = col.gameObject.GetComponent<CollidesWithPlayer>();
+        if (collidable != null)
         {
-            colC.OnCollisionWithPlayer(this, null);
+            collidable.OnCollisionWithPlayer(this, null);
         }
     }
 
@@ -257,19 +253,19 @@ public class PlayerController : MovingWorldSingletonBehaviour<PlayerController>
             return; // to prevent airstrafing
         }
 
-        int temp = Lane + (swipe == EasyTouch.SwipeType.Left ? -1 : 1);
+        int newLane = Lane + (swipe == EasyTouch.SwipeType.Left ? -1 : 1);
         Vector3 dir = swipe == EasyTouch.SwipeType.Left ? Vector3.left : Vector3.right;
 
         // A lane outside the range is refused silently. The move sound plays even when the sphere
         // cast then blocks the move.
-        if (temp >= MinLanes && temp <= MaxLanes)
+        if (newLane >= MinLanes && newLane <= MaxLanes)
         {
             AudioController.Play("Move");
 
             RaycastHit hit;
             if (!Physics.SphereCast(transform.position, CharacterSize, dir, out hit, CharacterSize, _movementMask))
             {
-                Lane = temp;
+                Lane = newLane;
             }
         }
 
@@ -494,8 +490,7 @@ public class PlayerController : MovingWorldSingletonBehaviour<PlayerController>
             case DeathTypes.WallOfDeath:
                 transform.GetChild(0).localScale = new Vector3(1, 1, 0.1f);
                 transform.GetChild(0).localRotation = Quaternion.Euler(0, 0, 20);
-                Vector3 pos = transform.GetChild(0).localPosition + transform.GetChild(0).forward * 4f;
-                transform.GetChild(0).localPosition = pos;
+                transform.GetChild(0).localPosition += transform.GetChild(0).forward * 4f;
                 PlayerInteractions.Instance.WallOfDeath(this);
                 picDelay = 0f;
                 break;
