@@ -32,12 +32,12 @@ public class PlayerSpawner : SingletonBehavior<PlayerSpawner>
             if (isFirstTime) {
                 // The saved index is forced to 2 as well, so a later Awake loads the same forced
                 // character instead of the requested one.
-                DBManager.SetPlayerData("playerspawner", new JSONData((int)2));
+                DBManager.SetPlayerData("playerspawner", new JSONData(2));
                 _selectedPlayer = SingletonBehavior<CharacterList>.Instance.Characters[2];
             } else {
                 // IndexOf returns -1 for a model not in the character list, and that -1 is what
                 // gets saved.
-                DBManager.SetPlayerData("playerspawner", new JSONData((int)(SingletonBehavior<CharacterList>.Instance.Characters.IndexOf(value))));
+                DBManager.SetPlayerData("playerspawner", new JSONData(SingletonBehavior<CharacterList>.Instance.Characters.IndexOf(value)));
             }
         }
     }
