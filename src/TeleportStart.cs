@@ -59,10 +59,10 @@ public class TeleportStart : CollidesWithPlayer
         WorldMovement.ForwardSpeed = 0;
         if (TeleportOutEffect != null)
         {
-            TeleportEffect fobj = Instantiate(TeleportOutEffect, transform.position, transform.rotation) as TeleportEffect;
+            TeleportEffect outEffect = Instantiate(TeleportOutEffect, transform.position, transform.rotation) as TeleportEffect;
 
             // The object will be removed when the effect is done. Wait for possibly a few seconds.
-            while (fobj != null)
+            while (outEffect != null)
             {
                 yield return null;
             }
@@ -71,9 +71,9 @@ public class TeleportStart : CollidesWithPlayer
         WorldSpawner.Instance.PushWorld(Template);
         if (TeleportInEffect)
         {
-            TeleportEffect fobj = Instantiate(TeleportInEffect, PlayerController.Instance.transform.position, PlayerController.Instance.transform.rotation) as TeleportEffect;
+            TeleportEffect inEffect = Instantiate(TeleportInEffect, PlayerController.Instance.transform.position, PlayerController.Instance.transform.rotation) as TeleportEffect;
             // The in effect restores this speed when it is destroyed.
-            fobj.OldSpeed = oldSpeed;
+            inEffect.OldSpeed = oldSpeed;
         }
         else
         {
