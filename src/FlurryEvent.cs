@@ -24,25 +24,25 @@ public class FlurryEvent : MonoBehaviour
 		string debugPath = string.Empty;
 		if (parent != null)
 		{
-			debugPath = RuntimeServices.op_Addition(parent.name, "/");
+			debugPath = parent.name + "/";
 		}
-		debugPath = RuntimeServices.op_Addition(debugPath, gameObject.name);
+		debugPath = debugPath + gameObject.name;
 		// Only warns; registerEvent and the timed-event methods still send the empty name.
 		if (eventName == string.Empty)
 		{
-			Debug.LogError(RuntimeServices.op_Addition("eventName not entered in GO: ", debugPath));
+			Debug.LogError("eventName not entered in GO: " + debugPath);
 		}
 	}
 	
 	public virtual void registerEvent()
 	{
-		Debug.Log(RuntimeServices.op_Addition("Event: ", eventName));
+		Debug.Log("Event: " + eventName);
 		global::Prime31.FlurryAnalytics.logEvent(eventName);
 	}
 	
 	public virtual void registerEventName(string name)
 	{
-		Debug.Log(RuntimeServices.op_Addition("Event: ", name));
+		Debug.Log("Event: " + name);
 		global::Prime31.FlurryAnalytics.logEvent(name);
 	}
 	

@@ -32,7 +32,7 @@ public class GameNews : MonoBehaviour
 			Debug.LogError("GameNews: TESTMODE IS ON!!!");
 		}
 		myTexture = new Texture2D(1, 1, TextureFormat.RGB24, false);
-		pathToImage = RuntimeServices.op_Addition(Application.persistentDataPath, "/gamenews.png");
+		pathToImage = Application.persistentDataPath + "/gamenews.png";
 		// bootups stays 0 on the very first launch (no "boot" key), and showCampaign needs bootups
 		// > 0, so the popup never shows on a first run.
 		if (PlayerPrefs.HasKey("boot"))
@@ -153,7 +153,7 @@ public class GameNews : MonoBehaviour
 			{
 				// Turns the two-character sequence backslash-n from the config into real line
 				// breaks.
-				gamenewsDescription = gamenewsDescription.Replace(RuntimeServices.op_Addition("\\", "n"), "\n");
+				gamenewsDescription = gamenewsDescription.Replace("\\n", "\n");
 				((UILabel)(GameObject.Find("GameNewsAd/Icon+Description/Label-Description").GetComponent(typeof(UILabel)))).text = gamenewsDescription;
 			}
 			GameObject gameNewsTex = GameObject.Find("GameNewsAd/Icon+Description/Texture");
@@ -183,10 +183,10 @@ public class GameNews : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator checkNewCampaignExist()
 	{
-		string url = RuntimeServices.op_Addition(serverUrl, "gamenewsv2.txt");
+		string url = serverUrl + "gamenewsv2.txt";
 		if (TESTMode)
 		{
-			url = RuntimeServices.op_Addition(serverUrl, "gamenewsv2TEST.txt");
+			url = serverUrl + "gamenewsv2TEST.txt";
 		}
 		WWW www = new WWW(url);
 		float wwwAdStartTime = Time.realtimeSinceStartup;
@@ -215,7 +215,7 @@ public class GameNews : MonoBehaviour
 			}
 			else
 			{
-				Debug.Log(RuntimeServices.op_Addition("GameNews configFile error: ", www.error));
+				Debug.Log("GameNews configFile error: " + www.error);
 			}
 			loadContentStatus = "failed";
 		}
@@ -314,7 +314,7 @@ public class GameNews : MonoBehaviour
 		if (!(textureLoaded))
 		{
 			// The image URL is the server folder plus the campaign name plus ".jpg".
-			string url = RuntimeServices.op_Addition(RuntimeServices.op_Addition(serverUrl, gamenewscampaignName), ".jpg");
+			string url = serverUrl + gamenewscampaignName + ".jpg";
 			WWW www = new WWW(url);
 			float wwwAdStartTime = Time.realtimeSinceStartup;
 			float wwwAdTimeoutSec = 300f;
@@ -333,7 +333,7 @@ public class GameNews : MonoBehaviour
 			}
 			if (!(string.IsNullOrEmpty(www.error)) || !(www.isDone))
 			{
-				Debug.Log(RuntimeServices.op_Addition("GameNews Texture www error: ", www.error));
+				Debug.Log("GameNews Texture www error: " + www.error);
 				loadContentStatus = "failed";
 			}
 			else
