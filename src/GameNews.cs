@@ -81,11 +81,11 @@ public class GameNews : MonoBehaviour
 	{
 		loadContentStatus = "loading";
 		StartCoroutine_Auto(checkNewCampaignExist());
-		float timeout = Time.realtimeSinceStartup;
+		float loadStartTime = Time.realtimeSinceStartup;
 		while (loadContentStatus == "loading")
 		{
 			// When the limit passes, the status changes and the loop exits on its next check.
-			if (!(timeout + 240 >= Time.realtimeSinceStartup))
+			if (!(loadStartTime + 240 >= Time.realtimeSinceStartup))
 			{
 				loadContentStatus = "cancelled";
 				Debug.Log("Load texture has been cancelled");	
@@ -100,10 +100,10 @@ public class GameNews : MonoBehaviour
 		{
 			loadContentStatus = "loading";
 			StartCoroutine_Auto(getTexture());
-			timeout = Time.realtimeSinceStartup;
+			loadStartTime = Time.realtimeSinceStartup;
 			while (loadContentStatus == "loading")
 			{
-				if (!(timeout + 240 >= Time.realtimeSinceStartup))
+				if (!(loadStartTime + 240 >= Time.realtimeSinceStartup))
 				{
 					loadContentStatus = "cancelled";
 					Debug.Log("Load texture has been cancelled");	
@@ -157,8 +157,7 @@ public class GameNews : MonoBehaviour
 				((UILabel)(GameObject.Find("GameNewsAd/Icon+Description/Label-Description").GetComponent(typeof(UILabel)))).text = gamenewsDescription;
 			}
 			GameObject gameNewsTex = GameObject.Find("GameNewsAd/Icon+Description/Texture");
-			UITexture gameNewsTexture = null;
-			gameNewsTexture = (gameNewsTex.GetComponent("UITexture") as UITexture);
+			UITexture gameNewsTexture = (gameNewsTex.GetComponent("UITexture") as UITexture);
 			gameNewsTexture.mainTexture = myTexture;
 			// Each display uses up one of the campaign's allowed shows, and the new count is
 			// stored at once.
@@ -299,16 +298,15 @@ public class GameNews : MonoBehaviour
 			if (fs.Length == PlayerPrefs.GetInt("gamenewstexsize"))
 			{
 				byte[] bytes = new byte[fs.Length];
-				int fileLength = (int)fs.Length;
-				fs.Read(bytes, 0, fileLength);
-				((Stream)fs).Close();
+				fs.Read(bytes, 0, (int)fs.Length);
+				fs.Close();
 				myTexture.LoadImage(bytes);
 				loadContentStatus = "ready";
 				textureLoaded = true;
 			}
 			else
 			{
-				((Stream)fs).Close();
+				fs.Close();
 			}
 		}
 		if (!(textureLoaded))
@@ -345,7 +343,7 @@ public class GameNews : MonoBehaviour
 				byte[] wbytes = www.texture.EncodeToPNG();
 				fs = new FileStream(pathToImage, FileMode.Create);
 				fs.Write(wbytes, 0, wbytes.Length);
-				((Stream)fs).Close();
+				fs.Close();
 				PlayerPrefs.SetInt("gamenewstexsize", wbytes.Length);
 				PlayerPrefs.Save();
 			}
