@@ -23,19 +23,18 @@ public class InfoMessage : UnityEngine.MonoBehaviour
 	public virtual void showInfoMessage2(System.Collections.Hashtable ht)
 	{
 		infoMessage.SetActive(true);
-		object obj = ht["message"];
-		if (!(obj is string))
+		object message = ht["message"];
+		if (!(message is string))
 		{
-			obj = Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof(string));
+			message = Boo.Lang.Runtime.RuntimeServices.Coerce(message, typeof(string));
 		}
-		messageLabel.text = (string)obj;
-		InfoMessage infoMessage2 = this;
-		object obj2 = ht["caller"];
-		if (!(obj2 is UnityEngine.GameObject))
+		messageLabel.text = (string)message;
+		object caller = ht["caller"];
+		if (!(caller is UnityEngine.GameObject))
 		{
-			obj2 = Boo.Lang.Runtime.RuntimeServices.Coerce(obj2, typeof(UnityEngine.GameObject));
+			caller = Boo.Lang.Runtime.RuntimeServices.Coerce(caller, typeof(UnityEngine.GameObject));
 		}
-		infoMessage2.callingGO = (UnityEngine.GameObject)obj2;
+		callingGO = (UnityEngine.GameObject)caller;
 	}
 
 	/// <summary>
@@ -43,12 +42,12 @@ public class InfoMessage : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual void open(System.Collections.Hashtable ht)
 	{
-		object obj = ht["Info"];
-		if (!(obj is string))
+		object info = ht["Info"];
+		if (!(info is string))
 		{
-			obj = Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof(string));
+			info = Boo.Lang.Runtime.RuntimeServices.Coerce(info, typeof(string));
 		}
-		showInfoMessage((string)obj);
+		showInfoMessage((string)info);
 	}
 
 	public virtual void hideInfoMessage()
