@@ -32,12 +32,11 @@ public class FloatingCrate : MonoBehaviour
 	{
 		float waitTime = UnityEngine.Random.Range(0.4f, 0.8f);
 		yield return new WaitForSeconds(waitTime);
-		GameObject obj = gameObject;
 		Hash hash = new Hash();
 		hash.Add("y", orgPos.y);
 		hash.Add("time", 1.5f);
 		hash.Add("islocal", true);
 		hash.Add("easetype", "easeOutBounce");
-		iTween.MoveTo(obj, hash);
+		iTween.MoveTo(gameObject, hash);
 	}
 }
