@@ -55,12 +55,11 @@ public class Logo3D : MonoBehaviour
 	/// </summary>
 	public virtual void reset()
 	{
-		int num = default(int);
-		num = 0;
-		while (num < this.letters.Length)
+		int i = 0;
+		while (i < this.letters.Length)
 		{
-			this.letters[num].transform.localPosition = new Vector3((float)(50 - num * 10), 0f, 0f);
-			num++;
+			this.letters[i].transform.localPosition = new Vector3(50 - i * 10, 0f, 0f);
+			i++;
 		}
 		this.logo.transform.position = new Vector3(0f, 1000f, 0f);
 	}
@@ -93,9 +92,9 @@ public class Logo3D : MonoBehaviour
 		{
 			// Integer division runs before the float conversion, e.g. 1920 by 1080 gives 177, so
 			// the x scale becomes 150 / 177, about 0.85.
-			float num = Screen.height * 100 / Screen.width;
-			float num2 = 150f / num;
-			this.logo.transform.localScale = new Vector3(num2, 1f, 1f);
+			float aspectPercent = Screen.height * 100 / Screen.width;
+			float scaleX = 150f / aspectPercent;
+			this.logo.transform.localScale = new Vector3(scaleX, 1f, 1f);
 		}
 		else
 		{
@@ -119,30 +118,30 @@ public class Logo3D : MonoBehaviour
 
 	public virtual void hideLogo()
 	{
-		int num = default(int);
+		int exitEffect = default(int);
 		if (this.inEffekt == 1)
 		{
 			// Only after the ground placement can the downward exit (value 3) be picked, since
 			// downOut moves back to the ground's starting height of y = 18.
-			num = UnityEngine.Random.Range(0, 4);
+			exitEffect = UnityEngine.Random.Range(0, 4);
 		}
 		else
 		{
-			num = UnityEngine.Random.Range(0, 3);
+			exitEffect = UnityEngine.Random.Range(0, 3);
 		}
-		if (num == 0)
+		if (exitEffect == 0)
 		{
 			this.StartCoroutine(this.leftOut());
 		}
-		if (num == 1)
+		if (exitEffect == 1)
 		{
 			this.StartCoroutine(this.rightOut());
 		}
-		if (num == 2)
+		if (exitEffect == 2)
 		{
 			this.shakeOut();
 		}
-		if (num == 3)
+		if (exitEffect == 3)
 		{
 			this.downOut();
 		}
@@ -152,9 +151,9 @@ public class Logo3D : MonoBehaviour
 	{
 		if (Screen.height > Screen.width)
 		{
-			float num = Screen.height * 100 / Screen.width;
-			float num2 = 150f / num;
-			this.logo.transform.localScale = new Vector3(num2, 1f, 1f);
+			float aspectPercent = Screen.height * 100 / Screen.width;
+			float scaleX = 150f / aspectPercent;
+			this.logo.transform.localScale = new Vector3(scaleX, 1f, 1f);
 		}
 		else
 		{
@@ -217,8 +216,7 @@ public class Logo3D : MonoBehaviour
 	{
 		this.logo.transform.position = new Vector3(255.5f, 30f, 170f) - this.zDiff;
 		this.logo.transform.rotation = Quaternion.Euler(70f, -180f, 0f);
-		int i = default(int);
-		i = 0;
+		int i = 0;
 		while (i < this.letters.Length)
 		{
 			// Letters drop in from 40 units below their rest height of 0.
@@ -292,8 +290,7 @@ public class Logo3D : MonoBehaviour
 	{
 		this.logo.transform.position = new Vector3(256f, 60f, 168f) - this.zDiff;
 		this.logo.transform.rotation = Quaternion.Euler(70f, -180f, 0f);
-		int i = default(int);
-		i = 0;
+		int i = 0;
 		while (i < this.letters.Length)
 		{
 			// Letters fly in along z from -130 to their rest depth of 0.
@@ -372,8 +369,7 @@ public class Logo3D : MonoBehaviour
 
 	public virtual IEnumerator leftOut()
 	{
-		int i = default(int);
-		i = 0;
+		int i = 0;
 		while (i < this.letters.Length)
 		{
 			if (i == this.letters.Length - 1)
@@ -435,10 +431,9 @@ public class Logo3D : MonoBehaviour
 
 	public virtual IEnumerator rightOut()
 	{
-		int i = default(int);
 		// Walks the letters in reverse so the right-hand letters leave first, and the callback
 		// sits on index 0, the last one started.
-		i = this.letters.Length - 1;
+		int i = this.letters.Length - 1;
 		while (i >= 0)
 		{
 			if (i == 0)
@@ -596,9 +591,9 @@ public class Logo3D : MonoBehaviour
 	public virtual void enableTempCharacter()
 	{
 		this.tempCharacter.SetActive(true);
-		GameObject gameObject = GameObject.Find("Character Selection");
+		GameObject characterSelection = GameObject.Find("Character Selection");
 		// The tap hint only appears when no object named "Character Selection" exists.
-		if (gameObject == null)
+		if (characterSelection == null)
 		{
 			this.handClickTip.SetActive(true);
 		}
