@@ -251,10 +251,10 @@ public class GameOver : MonoBehaviour
 	{
 		if (Screen.height>Screen.width) {
 			// Integer division runs before the float conversion, so the ratio is truncated. For
-			// 1080x1920 portrait, n = 192000 / 1080 = 177 and scale = 125 / 177 ≈ 0.71, which
-			// narrows the button row only horizontally.
-			float n = (Screen.height*100) / Screen.width;
-			float scale = 125f / n;
+			// 1080x1920 portrait, aspectPercent = 192000 / 1080 = 177 and scale = 125 / 177 ≈ 0.71,
+			// which narrows the button row only horizontally.
+			float aspectPercent = (Screen.height*100) / Screen.width;
+			float scale = 125f / aspectPercent;
 			gameOverButtons.transform.localScale = new Vector3(scale,1,1);
 		}
 		else gameOverButtons.transform.localScale=Vector3.one;
