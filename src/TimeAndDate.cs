@@ -120,18 +120,18 @@ public class TimeAndDate : MonoBehaviour
 
     public void setTimer(string jsonData)
     {
-        JSONNode N = JSON.Parse(jsonData);
-        string n = "" + N?.ToString();
+        JSONNode timeData = JSON.Parse(jsonData);
+        string timeDataText = "" + timeData?.ToString();
         // A body of 10 characters or fewer is treated as no usable data.
-        if (n.Length > 10)
+        if (timeDataText.Length > 10)
         {
             onlineTimeOk = true;
-            int year = N["locations"][0]["time"]["datetime"]["year"].AsInt;
-            int month = N["locations"][0]["time"]["datetime"]["month"].AsInt;
-            int day = N["locations"][0]["time"]["datetime"]["day"].AsInt;
-            int hour = N["locations"][0]["time"]["datetime"]["hour"].AsInt;
-            int minute = N["locations"][0]["time"]["datetime"]["minute"].AsInt;
-            int second = N["locations"][0]["time"]["datetime"]["second"].AsInt;
+            int year = timeData["locations"][0]["time"]["datetime"]["year"].AsInt;
+            int month = timeData["locations"][0]["time"]["datetime"]["month"].AsInt;
+            int day = timeData["locations"][0]["time"]["datetime"]["day"].AsInt;
+            int hour = timeData["locations"][0]["time"]["datetime"]["hour"].AsInt;
+            int minute = timeData["locations"][0]["time"]["datetime"]["minute"].AsInt;
+            int second = timeData["locations"][0]["time"]["datetime"]["second"].AsInt;
             // The Oslo local time is measured against a local-kind start date, so the count
             // follows Oslo wall-clock time. For example, 2015-01-02 00:00:00 gives 86400.
             System.DateTime timeDate = new System.DateTime(year, month, day, hour, minute, second, System.DateTimeKind.Local);
