@@ -113,8 +113,7 @@ public class CoinHandler : UnityEngine.MonoBehaviour
 
 	public virtual void showGui(bool instant)
 	{
-		int i = default(int);
-		for (i = 0; i < coinLabels.Length; i++)
+		for (int i = 0; i < coinLabels.Length; i++)
 		{
 			// Inactive labels are skipped and stay stale until showGui runs again while they are
 			// visible.

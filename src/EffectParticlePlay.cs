@@ -9,10 +9,9 @@ public class EffectParticlePlay : UnityEngine.MonoBehaviour
 
 	public virtual void startEmitter()
 	{
-		int i = default(int);
 		// numParticles must be at least as long as emitters; each emitter bursts its matching
 		// count.
-		for (i = 0; i < emitters.Length; i++)
+		for (int i = 0; i < emitters.Length; i++)
 		{
 			emitters[i].GetComponent<UnityEngine.ParticleSystem>().Emit(numParticles[i]);
 		}
