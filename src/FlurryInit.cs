@@ -25,7 +25,7 @@ public class FlurryInit : MonoBehaviour
 	/// </summary>
 	public virtual void registerEvent(string eventName)
 	{
-		Debug.Log(RuntimeServices.op_Addition("Event: ", eventName));
+		Debug.Log("Event: " + eventName);
 		global::Prime31.FlurryAnalytics.logEvent(eventName);
 	}
 	

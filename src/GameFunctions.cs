@@ -88,22 +88,19 @@ public class GameFunctions : MonoBehaviour
 
 	public virtual string removeLineBreak(string priceItem)
 	{
-		int index;
-		string original = null;
-		int code;
-		original = priceItem;
+		string original = priceItem;
 		priceItem = string.Empty;
-		index = 0;
+		int index = 0;
 		while (index < original.Length)
 		{
-			code = original[index];
+			int code = original[index];
 			if (code == 160)
 			{
-				priceItem = RuntimeServices.op_Addition(priceItem, " ");
+				priceItem = priceItem + " ";
 			}
 			else
 			{
-				priceItem = RuntimeServices.op_Addition(priceItem, original[index]);
+				priceItem = priceItem + original[index];
 			}
 			index++;
 		}
@@ -112,7 +109,7 @@ public class GameFunctions : MonoBehaviour
 
 	public virtual void rateButtonPressed()
 	{
-		Application.OpenURL(RuntimeServices.op_Addition("market://details?id=", androidID));
+		Application.OpenURL("market://details?id=" + androidID);
 	}
 
 	/// <summary>

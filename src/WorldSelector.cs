@@ -151,8 +151,8 @@ public class WorldSelector : MonoBehaviour
 		{
 			effectController.SendMessage("playEffect", 2);
 		}
-		GameObject.Find("Panel-Message").SendMessage("showInfoMessage", RuntimeServices.op_Addition("CONGRATULATIONS\nYou have unlocked\nWorld ", world));
-		string eventName = RuntimeServices.op_Addition("Unlock_World_", world);
+		GameObject.Find("Panel-Message").SendMessage("showInfoMessage", "CONGRATULATIONS\nYou have unlocked\nWorld " + world);
+		string eventName = "Unlock_World_" + world;
 		FlurryAnalytics.logEvent(eventName);
 	}
 
@@ -171,7 +171,7 @@ public class WorldSelector : MonoBehaviour
 	public virtual void buttonWorld1()
 	{
 		worldSelected = 1;
-		Debug.Log(RuntimeServices.op_Addition("worldSelected=", worldSelected));
+		Debug.Log("worldSelected=" + worldSelected);
 		setWorld();
 	}
 
@@ -180,7 +180,7 @@ public class WorldSelector : MonoBehaviour
 		if (DBManager.GetPlayerData("worldsUnlocked").AsInt >= 2)
 		{
 			worldSelected = 2;
-			Debug.Log(RuntimeServices.op_Addition("worldSelected=", worldSelected));
+			Debug.Log("worldSelected=" + worldSelected);
 			setWorld();
 		}
 		else
@@ -194,7 +194,7 @@ public class WorldSelector : MonoBehaviour
 		if (DBManager.GetPlayerData("worldsUnlocked").AsInt >= 3)
 		{
 			worldSelected = 3;
-			Debug.Log(RuntimeServices.op_Addition("worldSelected=", worldSelected));
+			Debug.Log("worldSelected=" + worldSelected);
 			setWorld();
 		}
 		else
@@ -208,7 +208,7 @@ public class WorldSelector : MonoBehaviour
 		if (DBManager.GetPlayerData("worldsUnlocked").AsInt >= 4)
 		{
 			worldSelected = 4;
-			Debug.Log(RuntimeServices.op_Addition("worldSelected=", worldSelected));
+			Debug.Log("worldSelected=" + worldSelected);
 			setWorld();
 		}
 		else
