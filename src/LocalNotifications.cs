@@ -26,20 +26,19 @@ public class LocalNotifications : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		int num = default(int);
 		// Both values are whole seconds measured from the current local clock, so they shift with
 		// device clock changes.
 		this.timeLeft = this.timeToExpiredDate();
 		this.timePast = this.timeFromStartDate();
-		num = this.notificationMessage.IndexOf("GAMENAME");
-		if (num >= 0)
+		int placeholderIndex = this.notificationMessage.IndexOf("GAMENAME");
+		if (placeholderIndex >= 0)
 		{
-			GameObject gameObject = GameObject.Find("GameFunctions");
-			if (gameObject != null)
+			GameObject gameFunctions = GameObject.Find("GameFunctions");
+			if (gameFunctions != null)
 			{
-				if (((GameFunctions)gameObject.GetComponent(typeof(GameFunctions))).gameName != string.Empty)
+				if (((GameFunctions)gameFunctions.GetComponent(typeof(GameFunctions))).gameName != string.Empty)
 				{
-					this.notificationMessage = this.notificationMessage.Replace("GAMENAME", "'" + ((GameFunctions)gameObject.GetComponent(typeof(GameFunctions))).gameName + "'");
+					this.notificationMessage = this.notificationMessage.Replace("GAMENAME", "'" + ((GameFunctions)gameFunctions.GetComponent(typeof(GameFunctions))).gameName + "'");
 				}
 				else
 				{
@@ -101,61 +100,58 @@ public class LocalNotifications : MonoBehaviour
 
 	public virtual void setNotification()
 	{
-		int num = default(int);
-		int num2 = default(int);
+		int notificationId;
 		if (this.useFixedDateTime)
 		{
-			int num3 = 3;
 			// Only the id of the second notification, four days later (345600 = 4 * 86400
 			// seconds), is stored; the first one's id is discarded.
-			EtceteraAndroid.scheduleNotification(this.timeToExpiredDate() + num3, this.notificationHeader, string.Empty, this.notificationMessage, string.Empty, -1);
-			num2 = EtceteraAndroid.scheduleNotification(this.timeToExpiredDate() + 345600, this.notificationHeader, string.Empty, this.notificationMessage, string.Empty, -1);
-			PlayerPrefs.SetInt("NotifyMe", num2);
+			EtceteraAndroid.scheduleNotification(this.timeToExpiredDate() + 3, this.notificationHeader, string.Empty, this.notificationMessage, string.Empty, -1);
+			notificationId = EtceteraAndroid.scheduleNotification(this.timeToExpiredDate() + 345600, this.notificationHeader, string.Empty, this.notificationMessage, string.Empty, -1);
+			PlayerPrefs.SetInt("NotifyMe", notificationId);
 		}
 		if (this.useDaysToNext)
 		{
-			num = 0;
-			while (num < this.daysToNextNotification.Length)
+			int index = 0;
+			while (index < this.daysToNextNotification.Length)
 			{
 				// Each entry is a day count turned into seconds, e.g. 3 days gives 3 * 24 * 3600 =
 				// 259200.
-				num2 = EtceteraAndroid.scheduleNotification(this.daysToNextNotification[num] * 24 * 3600, this.notificationHeader, string.Empty, this.notificationMessage, string.Empty, -1);
+				notificationId = EtceteraAndroid.scheduleNotification(this.daysToNextNotification[index] * 24 * 3600, this.notificationHeader, string.Empty, this.notificationMessage, string.Empty, -1);
 				// Ids are stored under "NotifyMe0", "NotifyMe1" and so on, matching the index used
 				// in deleteNotifications.
-				PlayerPrefs.SetInt("NotifyMe" + num, num2);
-				num++;
+				PlayerPrefs.SetInt("NotifyMe" + index, notificationId);
+				index++;
 			}
 		}
 		// A nonzero value set through timeInSeconds overwrites the "NotifyMe" id written by the
 		// fixed-date branch.
 		if (this.secondsLeft != 0)
 		{
-			num2 = EtceteraAndroid.scheduleNotification(this.secondsLeft, this.notificationHeader, string.Empty, this.notificationMessage, string.Empty, -1);
-			PlayerPrefs.SetInt("NotifyMe", num2);
+			notificationId = EtceteraAndroid.scheduleNotification(this.secondsLeft, this.notificationHeader, string.Empty, this.notificationMessage, string.Empty, -1);
+			PlayerPrefs.SetInt("NotifyMe", notificationId);
 		}
 		PlayerPrefs.Save();
 	}
 
 	public virtual void deleteNotifications()
 	{
-		int num = default(int);
 		if (PlayerPrefs.HasKey("NotifyMe"))
 		{
 			EtceteraAndroid.cancelNotification(PlayerPrefs.GetInt("NotifyMe"));
 		}
 		if (this.useDaysToNext)
 		{
-			num = 0;
+			int index = 0;
 			// Cancellation walks the current array length, so ids stored for indices beyond a
 			// shortened array stay scheduled.
-			while (num < this.daysToNextNotification.Length)
+			while (index < this.daysToNextNotification.Length)
 			{
-				if (PlayerPrefs.HasKey("NotifyMe" + num))
+				if (PlayerPrefs.HasKey("NotifyMe" + index))
 				{
-					EtceteraAndroid.cancelNotification(PlayerPrefs.GetInt("NotifyMe" + num));
-					PlayerPrefs.DeleteKey("NotifyMe" + num);
+					EtceteraAndroid.cancelNotification(PlayerPrefs.GetInt("NotifyMe" + index));
+					PlayerPrefs.DeleteKey("NotifyMe" + index);
 				}
-				num++;
+				index++;
 			}
 		}
 		if (PlayerPrefs.HasKey("NotifyMe"))
