@@ -19,15 +19,15 @@ public class MainMenu : UnityEngine.MonoBehaviour
 		{
 			Logo3D.tweenDone = false;
 			guiController.SendMessage("StartGame");
-			UnityEngine.GameObject gameObject = UnityEngine.GameObject.Find("FirstTimeBoot");
-			if (gameObject != null)
+			UnityEngine.GameObject found = UnityEngine.GameObject.Find("FirstTimeBoot");
+			if (found != null)
 			{
-				gameObject.SendMessage("startCheck");
+				found.SendMessage("startCheck");
 			}
-			gameObject = UnityEngine.GameObject.Find("HandTip");
-			if (gameObject != null)
+			found = UnityEngine.GameObject.Find("HandTip");
+			if (found != null)
 			{
-				gameObject.SetActive(false);
+				found.SetActive(false);
 			}
 		}
 	}
@@ -40,20 +40,20 @@ public class MainMenu : UnityEngine.MonoBehaviour
 
 	public virtual void showHideMenuButtons()
 	{
-		bool flag = true;
+		bool showButtons = true;
 		// Character and world buttons appear only when tutID is stored as 99.
 		if (UnityEngine.PlayerPrefs.HasKey("tutID"))
 		{
 			if (UnityEngine.PlayerPrefs.GetInt("tutID") != 99)
 			{
-				flag = false;
+				showButtons = false;
 			}
 		}
 		else
 		{
-			flag = false;
+			showButtons = false;
 		}
-		if (flag)
+		if (showButtons)
 		{
 			characterButton.SetActive(true);
 			worldButton.SetActive(true);
