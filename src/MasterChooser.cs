@@ -21,8 +21,6 @@ public class MasterChooser : MonoBehaviour
 	/// </summary>
 	public virtual void Start()
 	{
-		int index;
-		int pick;
 		if (items.Length >= 1)
 		{
 			if (numActive > items.Length)
@@ -30,7 +28,7 @@ public class MasterChooser : MonoBehaviour
 				numActive = items.Length;
 			}
 			int[] chosen = new int[items.Length];
-			index = 0;
+			int index = 0;
 			while (index < items.Length)
 			{
 				chosen[index] = 0;
@@ -39,7 +37,7 @@ public class MasterChooser : MonoBehaviour
 			index = 0;
 			while (index < numActive)
 			{
-				pick = -1;
+				int pick = -1;
 				// Redraws until an unchosen index comes up, so each pick is unique.
 				while (pick == -1)
 				{
