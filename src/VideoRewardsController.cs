@@ -45,9 +45,8 @@ public class VideoRewardsController : MonoBehaviour
 
     public void showVideoReward()
     {
-        int c = 0;
         bool ok = false;
-        c = networkPointer;
+        int networkIndex = networkPointer;
 
         if (split)
         {
@@ -62,18 +61,18 @@ public class VideoRewardsController : MonoBehaviour
         for (int i = 0; i < adNetworks.Length; i++)
         {
             if (!ok)
-                if (isAdReady(adNetworks[c]))
+                if (isAdReady(adNetworks[networkIndex]))
                     ok = true;
-            c++;
-            if (c > adNetworks.Length - 1)
-                c = 0;
+            networkIndex++;
+            if (networkIndex > adNetworks.Length - 1)
+                networkIndex = 0;
         }
 
         if (!ok)
         {
-            Hashtable data2 = new Hashtable();
-            data2.Add("Info", "No video available.");
-            GameObject.Find("Panel-RequesterInfoOK").SendMessage("open", data2);
+            Hashtable requesterData = new Hashtable();
+            requesterData.Add("Info", "No video available.");
+            GameObject.Find("Panel-RequesterInfoOK").SendMessage("open", requesterData);
 
             // When nothing can be shown, the callback is still sent with false so the caller is
             // not left waiting.
@@ -155,8 +154,8 @@ public class VideoRewardsController : MonoBehaviour
 
     public void alternativeRewardCall()
     {
-        GameObject main = GameObject.Find("CoinHandler");
+        GameObject coinHandler = GameObject.Find("CoinHandler");
         // Fallback reward of 100 coins.
-        main.SendMessage("addCoins", 100);
+        coinHandler.SendMessage("addCoins", 100);
     }
 }
