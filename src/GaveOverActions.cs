@@ -352,10 +352,10 @@ public class GaveOverActions : MonoBehaviour
 			{
 				if(showItemRow[i])
 				{
-					int hideX = -400;
+					int hideY = -400;
 					
 					Vector3 pos = actionList[i].transform.localPosition;
-					pos.y = hideX;
+					pos.y = hideY;
 					
 					actionList[i].transform.localPosition = pos;
 					
@@ -467,17 +467,17 @@ public class GaveOverActions : MonoBehaviour
 			nextTimerGoal = timeAndDate.GetComponent<TimeAndDate>().secsFromStartDate + Mathf.FloorToInt(timeAndDate.GetComponent<TimeAndDate>().timer);
 		}		
 		
-		int gg = SIS.DBManager.GetPlayerData("giftsGiven").AsInt;
+		int giftsGiven = SIS.DBManager.GetPlayerData("giftsGiven").AsInt;
 		int timerSeconds = 0;
-		if(gg == 0)
+		if(giftsGiven == 0)
 			timerSeconds = 180;
-		else if(gg == 1)
+		else if(giftsGiven == 1)
 			timerSeconds = 360;
-		else if(gg == 2)
+		else if(giftsGiven == 2)
 			timerSeconds = 1800;
-		else if(gg == 3)
+		else if(giftsGiven == 3)
 			timerSeconds = 3600;
-		else if(gg == 4)
+		else if(giftsGiven == 4)
 			timerSeconds = 10800;
 		else
 			timerSeconds = 21600;
@@ -485,8 +485,8 @@ public class GaveOverActions : MonoBehaviour
 		nextTimerGoal += timerSeconds;
 		nextTimerGoalDevice += timerSeconds;
 		
-		gg++;
-		SIS.DBManager.SetPlayerData("giftsGiven", new SimpleJSON.JSONData(gg));		
+		giftsGiven++;
+		SIS.DBManager.SetPlayerData("giftsGiven", new SimpleJSON.JSONData(giftsGiven));		
 		SIS.DBManager.SetPlayerData("nextTimerGoal", new SimpleJSON.JSONData(nextTimerGoal));
 		SIS.DBManager.SetPlayerData("nextTimerGoalDevice", new SimpleJSON.JSONData(nextTimerGoalDevice));
 		SIS.DBManager.Save();
@@ -496,13 +496,13 @@ public class GaveOverActions : MonoBehaviour
 		
 		// The notification panel is asked for on the third gift only, and only when notifications
 		// are not already on.
-		bool notificationsAsked = true;
-		if(gg == 3)
+		bool askForNotifications = true;
+		if(giftsGiven == 3)
 		{	
 			if(PlayerPrefs.HasKey("notifications") && PlayerPrefs.GetInt("notifications") == 1)
-				notificationsAsked = false;
+				askForNotifications = false;
 			
-			if(notificationsAsked)
+			if(askForNotifications)
 				GameObject.Find("Panel-AskNotifications").SendMessage("askNotifications");
 		}
 	}
@@ -548,13 +548,13 @@ public class GaveOverActions : MonoBehaviour
 	/// </summary>
 	public virtual int getSecsToNextGift ()
 	{
-		int currentTimeLeft = timeAndDate.GetComponent<TimeAndDate>().secsFromStartDate + Mathf.FloorToInt(timeAndDate.GetComponent<TimeAndDate>().timer);
-		int secs = nextTimerGoal - currentTimeLeft;					
+		int currentTime = timeAndDate.GetComponent<TimeAndDate>().secsFromStartDate + Mathf.FloorToInt(timeAndDate.GetComponent<TimeAndDate>().timer);
+		int secs = nextTimerGoal - currentTime;					
 		
 		if(!timeAndDate.GetComponent<TimeAndDate>().onlineTimeOk)
 		{						
-			currentTimeLeft = timeAndDate.GetComponent<TimeAndDate>().deviceSecsFromStartDate + Mathf.FloorToInt(timeAndDate.GetComponent<TimeAndDate>().timer);
-			secs = nextTimerGoalDevice - currentTimeLeft;			
+			currentTime = timeAndDate.GetComponent<TimeAndDate>().deviceSecsFromStartDate + Mathf.FloorToInt(timeAndDate.GetComponent<TimeAndDate>().timer);
+			secs = nextTimerGoalDevice - currentTime;			
 		}
 		
 		return secs;
