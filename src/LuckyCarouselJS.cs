@@ -28,7 +28,7 @@ public class LuckyCarouselJS : MonoBehaviour
 	public GameObject lightGame;
 	public GameObject lightCharacterSelect;
 	
-	private GameObject go;
+	private GameObject wonCharacter;
 	private bool lastCharacterIsNew = false;
 	private string lastCharacter;
 	
@@ -215,7 +215,7 @@ public class LuckyCarouselJS : MonoBehaviour
 		{
 			NGUITools.PlaySound(winCharacterSound, 1f, 1f);
 			
-			go = carouselCharacterHolder.transform.GetChild(index).gameObject;
+			wonCharacter = carouselCharacterHolder.transform.GetChild(index).gameObject;
 			
 			Hashtable args = new Hashtable();
 			args.Add("y", 0.32f);
@@ -226,8 +226,8 @@ public class LuckyCarouselJS : MonoBehaviour
 			// again.
 			args.Add("oncomplete", "tweenCharacterDown");
 			args.Add("oncompletetarget", this.gameObject);
-			iTween.MoveTo(go, args);
-			iTween.RotateBy(go, new Vector3(0, 1, 0), 0.8f);			
+			iTween.MoveTo(wonCharacter, args);
+			iTween.RotateBy(wonCharacter, new Vector3(0, 1, 0), 0.8f);			
 		}
 	}
 	
@@ -240,7 +240,7 @@ public class LuckyCarouselJS : MonoBehaviour
 		args.Add("easetype", "easeInCubic");
 		args.Add("oncomplete", "showButtonsAfterCarouselDone");
 		args.Add("oncompletetarget", this.gameObject);
-		iTween.MoveTo(go, args);
+		iTween.MoveTo(wonCharacter, args);
 	}	
 	
 	public virtual void infoButtonPressed ()
