@@ -24,18 +24,14 @@ public class IAPExporter : MonoBehaviour
 	/// </summary>
 	public virtual void export()
 	{
-		int i;
-		int k;
 		string output = string.Empty;
 		List<IAPGroup> iaps = IAPManager.GetIAPs();
-		i = 0;
-		for (; i < iaps.Count; ++i)
+		for (int i = 0; i < iaps.Count; ++i)
 		{
 			IAPGroup iap = iaps[i];
 			if (iap.name == groupName)
 			{
-				k = 0;
-				for (; k < iap.items.Count; ++k)
+				for (int k = 0; k < iap.items.Count; ++k)
 				{
 					IAPObject item = iap.items[k];
 					if (item.id != "restore")
@@ -44,19 +40,19 @@ public class IAPExporter : MonoBehaviour
 						// 1.99*8*1000000 = 15920000.
 						float priceUSD = UnityBuiltins.parseFloat(item.realPrice);
 						int costNOK = Mathf.RoundToInt(priceUSD * kursUSDNOK * 1000000);
-						output = (object)output + item.id + ",published,managed_by_android,false,en_US;" + item.title + ";Get " + item.title + ",true," + costNOK;
+						output = output + item.id + ",published,managed_by_android,false,en_US;" + item.title + ";Get " + item.title + ",true," + costNOK;
 						// The newline check uses the item index, so a trailing "restore" item
 						// leaves a line break at the end.
 						if (k < iap.items.Count - 1)
 						{
-							output = (object)output + "\n";
+							output = output + "\n";
 						}
 					}
 				}
 			}
 		}
-		Debug.Log(RuntimeServices.op_Addition("IAP ids: ", output));
-		System.IO.File.WriteAllText(RuntimeServices.op_Addition(Application.dataPath, "/IAP-Export.txt"), output);
+		Debug.Log("IAP ids: " + output);
+		System.IO.File.WriteAllText(Application.dataPath + "/IAP-Export.txt", output);
 	}
 	
 	public virtual void Main()
