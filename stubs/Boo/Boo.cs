@@ -15,10 +15,6 @@ namespace Boo.Lang.Runtime
 {
     public static class RuntimeServices
     {
-        public static string op_Addition(string lhs, string rhs) { return lhs + rhs; }
-        public static string op_Addition(string lhs, int rhs) { return lhs + rhs; }
-        public static string op_Addition(string lhs, char rhs) { return lhs + rhs; }
-
         // Converts like a cast: assignable values pass through, then user-defined
         // op_Implicit/op_Explicit operators, then IConvertible.
         public static object Coerce(object value, Type toType)
