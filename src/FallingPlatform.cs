@@ -58,7 +58,7 @@ public class FallingPlatform : CollidesWithPlayer {
 	private bool _activated;
 
 	/// <summary>
-	/// The particle effect layers.
+	/// The layers that count as ground when the platform lands.
 	/// </summary>
 	private int _terrainLayers;
 
